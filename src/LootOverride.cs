@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A template paired with a weight, presumably for weighted loot choice.
+/// </summary>
+[System.Serializable]
+public class LootOverride {
+	public GameObject template;
+	public float weight;
+}
