@@ -43,7 +43,7 @@ public class CreatureBase : MonoBehaviour
 		
 		int numCompleted = 0;
 		string[] animsToPlay = animSequence.Split(',');
-		for( int loop=0; loop<animsToPlay.Length && (!IsDead() || ((ushort)(stopConditions & ForcePlayStopConditions.OnDeath)==0) ) && (!gotHurt || ((ushort)(stopConditions & ForcePlayStopConditions.OnGotHit)==0) ); loop++ ) {
+		for( int loop=0; loop<animsToPlay.Length && (!IsDead() || ((ushort)(stopConditions & ForcePlayStopConditions.Dead)==0) ) && (!gotHurt || ((ushort)(stopConditions & ForcePlayStopConditions.Hurt)==0) ); loop++ ) {
 			
 			string animName = animsToPlay[loop].Trim();
 			if( animName == string.Empty ) {
@@ -82,7 +82,7 @@ public class CreatureBase : MonoBehaviour
 				yield return new WaitForFixedUpdate();
 				left -= Time.fixedDeltaTime;
 				
-				if(gotHurt && ((ushort)(stopConditions & ForcePlayStopConditions.OnGotHit)>0) ) {
+				if(gotHurt && ((ushort)(stopConditions & ForcePlayStopConditions.Hurt)>0) ) {
 					anim.Stop(animName);
 					break;
 				}

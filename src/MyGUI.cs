@@ -2,12 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-[System.Serializable]
-public class IconList {
-	public string iconName;
-	public Texture icon;
-}
-
 public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 	// THESE STATICS ARE DEFINITELY NOT THREAD SAFE
 	protected static bool isMouseOverGUI = false;

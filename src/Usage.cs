@@ -159,7 +159,7 @@ public class Usage
       }
     }
 
-    if( usageConfig.doSfx != UsageEnum.None )
+    if( usageConfig.doSfx != UsageSfx.None )
     {
       Hero.instance.DoUsageSfx( usageConfig.doSfx );
     }
