@@ -400,8 +400,7 @@ public class Hero : CreatureBase
 		if(HasPowerup(Powerup.BroodwichLoot1)) {
 			extraChanceOfFood +=  3;
 		}
-		// BroodwichLoot1 is tested twice, so owning it adds 6 and BroodwichLoot2 adds nothing.
-		if(HasPowerup(Powerup.BroodwichLoot1)) {
+		if(HasPowerup(Powerup.BroodwichLoot2)) {
 			extraChanceOfFood +=  3;
 		}
 

@@ -99,7 +99,8 @@ public class PowerupGUI : MonoBehaviour
     {
         if (closingAnim != -1f)
         {
-            closingAnim += Time.deltaTime;
+            // Counted per frame: the window holds the time scale, and so deltaTime, at 0.
+            closingAnim += Time.fixedDeltaTime;
             // After a 0.5 second delay...
             if (closingAnim > 0.5f)
             {
@@ -112,9 +113,6 @@ public class PowerupGUI : MonoBehaviour
                     closingAnim = -1;
                     showWindow = false;
                 }
-                // Update ignores the time scale for stepping, but Time.deltaTime is scaled, and
-                // the window sets the scale to 0. The closing timer only advances if something
-                // restores the time scale.
                 windowRect = new Rect((Screen.width - width) / 2, (Screen.height - height) / 2, width, height);
             }
         }
