@@ -162,7 +162,7 @@ public class EHtml_Renderer
 	// parse tags (that aren't <img> tags-- those are handled separately)
 	private void processAppearanceTag(EHtml_Parser.Token tok)
 	{
-		if (tok.tagType == EHtml_Parser.TagType.none)
+		if (tok.tagType == EHtml_Parser.TagType.notATag)
 			return;
 
 		// Only the first tag name decides the tag kind; tok.values[0] is its value.
@@ -209,7 +209,7 @@ public class EHtml_Renderer
 	// parse <img> tag attributes (but see also EHTML_ImageLookup.cs)
 	private ImageInfo processImgTag(EHtml_Parser.Token tok)
 	{
-		if (tok.tagType == EHtml_Parser.TagType.none || tok.tags[0] != "img")
+		if (tok.tagType == EHtml_Parser.TagType.notATag || tok.tags[0] != "img")
 			return null;
 
 		ImageInfo imageInfo = new ImageInfo();
@@ -288,7 +288,7 @@ public class EHtml_Renderer
 
 			// anything else starting with a '<' is a tag
 			// we silently discard anything unexpected
-			else if (tok.tagType != EHtml_Parser.TagType.none) {
+			else if (tok.tagType != EHtml_Parser.TagType.notATag) {
 				processAppearanceTag(tok);
 				var imageInfo = processImgTag(tok);
 				
@@ -435,7 +435,6 @@ public class EHtml_Renderer
 		foreach (Paragraph para in paragraphs) {
 			para.cachedLines = new List<List<Chunk>>();
 
-			float y0 = yNow;
 			float para_x0 = 0;
 			float para_width = width;
 			float x = para_x0;
@@ -456,6 +455,7 @@ public class EHtml_Renderer
 					rightSideHeight = 0;
 				}
 			}
+			float y0 = yNow;
 
 			if (leftSideHeight <= 0) {
 				leftSideWidth = 0;
