@@ -42,6 +42,7 @@ public static class Program {
 			case "click":
 				int button = words.Length > 3 ? (int)Number(words, 3) : 0;
 				Point(Number(words, 1), Number(words, 2));
+				Engine.Frame();
 				Press(button, true);
 				Press(button, false);
 				break;

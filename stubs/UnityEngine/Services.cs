@@ -59,7 +59,7 @@ namespace UnityEngine {
 		public static string absoluteURL { get { return ""; } }
 		public static string srcValue { get { return ""; } }
 		public static string unityVersion { get { return "3.5 stand-in"; } }
-		public static string dataPath { get { return System.AppContext.BaseDirectory; } }
+		public static string dataPath { get { return System.AppContext.BaseDirectory.TrimEnd('/'); } }
 
 		public static void LoadLevel(int index) { Engine.RequestLoad(index); }
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
