@@ -98,7 +98,7 @@ public static class World {
 		blockade1.AddComponent<Event_StatueBlockade1>().eventCamera = EventCamera("EventCamera_StatueBlockade1", new Vector3(0, 6, 78), new Vector3(0, 1, 90));
 		string[] switches1 = { "a", "b", "c", "d", "die1" };
 		for (int i = 0; i < 5; i++) {
-			Switch(switches1[i], "switch", new Vector3(-6 + 3 * i, 0.5f, 80), null);
+			Switch(switches1[i], "Lever", "A lever set in a stone post. Statues stand beyond it.", "Pull lever", "switch", new Vector3(-6 + 3 * i, 0.5f, 80));
 		}
 		Barrier("Statue1Barrier3", new Vector3(-6, 0, 90), true, "c", "die1");
 		Barrier("Statue1Barrier4", new Vector3(-3, 0, 90), false, "a", "c");
@@ -129,7 +129,7 @@ public static class World {
 		string[] switches2 = { "e", "f", "g", "h", "die2" };
 		for (int i = 0; i < 5; i++) {
 			GameObject stand = Make.Thing("Bookstand", new Vector3(-6 + 3 * i, 0, 112), blockade2.transform);
-			Switch(switches2[i], "switch2", new Vector3(-6 + 3 * i, 0.75f, 112), stand.transform);
+			Switch(switches2[i], "Binding Book", "A binding book on a stand. Reading it aloud moves the statues.", "Read book", "switch2", new Vector3(-6 + 3 * i, 0.75f, 112)).transform.parent = stand.transform;
 			stand.SetActiveRecursively(false);
 		}
 		Barrier("StatueBarrier10", new Vector3(-6, 0, 120), false, "e", "h");
@@ -200,7 +200,7 @@ public static class World {
 	static void Distances(Selectable s) {
 		s.detectionDistance = 25;
 		s.examineDistance = 12;
-		s.useDistance = 4;
+		s.useDistance = 5;
 	}
 
 	/// <summary>A gravestone whose name and epitaph come from Epitaphs.</summary>
@@ -245,14 +245,10 @@ public static class World {
 		return go;
 	}
 
-	static void Switch(string name, string usageName, Vector3 position, Transform parent) {
-		GameObject go = Thing(name, "A lever set in a stone post. Statues stand beyond it.", position, new Vector3(0.5f, 1.5f, 0.5f),
-			Make.Verb("Pull lever " + name, usageName, name));
-		if (usageName == "switch2") {
-			go.GetComponent<Selectable>().entityDesc = "A binding book on a stand. Reading it aloud moves the statues.";
-			go.GetComponent<Selectable>().usageInfo[0].displayVerb = "Read book " + name;
-		}
-		if (parent != null) go.transform.parent = parent;
+	static GameObject Switch(string name, string title, string desc, string verb, string usageName, Vector3 position) {
+		GameObject go = Thing(name, desc, position, new Vector3(0.5f, 1.5f, 0.5f), Make.Verb(verb + " " + name, usageName, name));
+		go.GetComponent<Selectable>().entityName = title + " " + name;
+		return go;
 	}
 
 	/// <summary>A barrier statue: its child is the solid statue, gone while it is lowered.</summary>
