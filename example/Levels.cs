@@ -181,9 +181,14 @@ public static class Levels {
 		}
 
 		Inventory inv = cam.AddComponent<Inventory>();
-		inv.skin = gui.skin;
-		inv.downArrow = Make.Image("arrow_down");
-		inv.upArrow = Make.Image("arrow_up");
+		// Its own skin keeps the item rows 33 px and the page arrows within their 16 px strip.
+		inv.skin = Skin("inventory");
+		inv.skin.button.padding = new RectOffset(2, 2, 0, 1);
+		Style(inv.skin, new GUIStyle(), "downbtn");
+		Style(inv.skin, new GUIStyle(), "upbtn");
+		inv.extraStyles = gui.skin;
+		inv.downArrow = new Texture("arrow_down", 16, 16);
+		inv.upArrow = new Texture("arrow_up", 16, 16);
 		UsageInfo answer = Make.Verb("Answer", ""), answer6 = Make.Verb("Answer", "");
 		answer.setFlag = "AnsweredPhone";
 		answer6.setFlag = "AnswerPhone6";
