@@ -29,6 +29,8 @@ public static class World {
 
 		// Blocks the way until the hero has holy water.
 		GameObject wall = Make.Thing("Demonic Barrier", new Vector3(0, 1.5f, 20), null, "StateFlagHandler");
+		// Layer 9: a wall the follow camera pulls in at.
+		wall.layer = 9;
 		Make.Box(wall, new Vector3(8, 3, 0.5f));
 		wall.AddComponent<Renderer>();
 		StoryWall story = wall.AddComponent<StoryWall>();
