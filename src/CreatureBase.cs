@@ -70,7 +70,7 @@ public class CreatureBase : MonoBehaviour
 				animLength = anim[animName].length / anim[animName].speed;
 				anim[animName].speed *= -1;
 				// Starting at the end is needed for a negative speed to play the whole clip.
-				anim[animName].time = animLength;
+				anim[animName].time = anim[animName].length;
 				anim.Play(animName);
 			} else {
 				animLength = anim[animName].length / anim[animName].speed;
@@ -95,7 +95,9 @@ public class CreatureBase : MonoBehaviour
 			}
 			anim[animName].wrapMode = orgWrapMode;
 			
-			numCompleted++;
+			// A clip cut short by a hit is not completed.
+			if( left <= 0 )
+				numCompleted++;
 			
 			// Waits one physics step between clips.
 			yield return new WaitForFixedUpdate();
