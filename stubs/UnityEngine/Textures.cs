@@ -23,7 +23,7 @@ namespace UnityEngine {
 		}
 
 		public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
+		internal Color GetPixel(int x, int y) { return pixels[y * width + x]; }
 		public void Apply() { }
 
 		/// <summary>Copies pixels of the active render texture, which the stand-in never draws into.</summary>
