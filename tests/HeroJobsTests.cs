@@ -7,10 +7,6 @@ using Xunit;
 /// HUD, holy water, fireballs, the speed boost, monsters, loot and death.
 /// </summary>
 public class HeroJobsTests {
-	static GameObject Spawn(GameObject template, Vector3 at) {
-		return (GameObject)Object.Instantiate(template, at, Quaternion.identity);
-	}
-
 	// Loads the intro with the game's state new, as Play.Game does for level 1.
 	static void Intro() {
 		Levels.Register();
@@ -154,7 +150,7 @@ public class HeroJobsTests {
 		Play.Game();
 		Hero hero = Hero.instance;
 		hero.hasWeapon1 = true;
-		Monster m = Spawn(Levels.meleeMonster, new Vector3(0, 0, 4)).GetComponent<Monster>();
+		Monster m = Play.Spawn(Levels.meleeMonster, new Vector3(0, 0, 4)).GetComponent<Monster>();
 		Play.Wait(6.5f);
 		Hold("Weapon1", 1, 0.1f);
 		Assert.Equal(1, hero.curWeaponID);
@@ -174,7 +170,7 @@ public class HeroJobsTests {
 		Hero hero = Hero.instance;
 		hero.hasWeapon2 = true;
 		hero.rechargeHealthDelay = 1000;
-		Monster m = Spawn(Levels.meleeMonster, new Vector3(0, 0, 8)).GetComponent<Monster>();
+		Monster m = Play.Spawn(Levels.meleeMonster, new Vector3(0, 0, 8)).GetComponent<Monster>();
 		Hold("Weapon2", 1, 0.1f);
 		Hold("Fire1", 1, 0.02f);
 		Assert.True(GameObject.Find("Fireball(Clone)") != null);
@@ -245,14 +241,14 @@ public class HeroJobsTests {
 		Play.Game();
 		Hero hero = Hero.instance;
 		hero.rechargeHealthDelay = 1000;
-		GameObject mage = Spawn(Levels.projectileMonster, new Vector3(0, 0, -12));
+		GameObject mage = Play.Spawn(Levels.projectileMonster, new Vector3(0, 0, -12));
 		Play.Wait(6.6f);
 		Assert.True(GameObject.Find("Mage Bolt(Clone)") != null);
 		Play.Wait(1);
 		Assert.Equal(95, hero.curHealth);
 		Object.Destroy(mage);
 
-		GameObject boomer = Spawn(Levels.explodingMonster, new Vector3(0, 0, 4));
+		GameObject boomer = Play.Spawn(Levels.explodingMonster, new Vector3(0, 0, 4));
 		Play.Wait(7);
 		Assert.Equal(75, hero.curHealth);
 		Assert.True(GameObject.Find("Explosion(Clone)") != null);
@@ -268,7 +264,7 @@ public class HeroJobsTests {
 		hero.curPotions = 2;
 		GameObject spoon = GameObject.Find("Spoon");
 		Play.GoTo(spoon);
-		GameObject lurker = Spawn(Levels.meleeMonster, spoon.transform.position + new Vector3(0, 0, 5));
+		GameObject lurker = Play.Spawn(Levels.meleeMonster, spoon.transform.position + new Vector3(0, 0, 5));
 		lurker.tag = "MonsterInForest";
 		hero.onDamaged(100);
 		Play.Wait(0.1f);

@@ -21,7 +21,7 @@ public class InterfaceJobsTests {
 	static void ClickImage(string image) {
 		GUIRecord r = Image(image);
 		Assert.True(r != null, "nothing on the screen shows " + image);
-		Play.Click(r.rect.x + r.rect.width / 2, r.rect.y + r.rect.height / 2);
+		Play.ClickOn(r);
 		Engine.Frame();
 	}
 

@@ -41,7 +41,15 @@ static class Play {
 	public static void ClickOn(string text) {
 		GUIRecord r = Drawn(text);
 		Assert.True(r != null, "nothing on the screen shows \"" + text + "\"");
-		Click(r.rect.x + r.rect.width / 2, r.rect.y + r.rect.height / 2);
+		ClickOn(r);
+	}
+
+	/// <summary>Clicks the middle of a control drawn on the last frame.</summary>
+	public static void ClickOn(GUIRecord r) { Click(r.rect.x + r.rect.width / 2, r.rect.y + r.rect.height / 2); }
+
+	/// <summary>A copy of a template, in the scene at a point, turned by a yaw.</summary>
+	public static GameObject Spawn(GameObject template, Vector3 at, float yaw = 0) {
+		return (GameObject)Object.Instantiate(template, at, Quaternion.Euler(0, yaw, 0));
 	}
 
 	public static void Click(float x, float y) { Do("click " + (int)x + " " + (int)y); }

@@ -249,7 +249,7 @@ public class RulesTests {
 
 	static void ClickToggle(string text) {
 		GUIRecord r = GUI.lastScreen.First(g => g.kind == "Toggle" && g.text == text);
-		Play.Click(r.rect.x + r.rect.width / 2, r.rect.y + r.rect.height / 2);
+		Play.ClickOn(r);
 		Engine.Frame();
 	}
 

@@ -7,10 +7,6 @@ using Xunit;
 /// usages, MyGUI's messages and selection, projectiles, holy-water splashes, loot and hint regions.
 /// </summary>
 public class ScriptTests {
-	static GameObject Spawn(GameObject template, Vector3 at, float yaw = 0) {
-		return (GameObject)Object.Instantiate(template, at, Quaternion.Euler(0, yaw, 0));
-	}
-
 	// ---- CreatureBase.ForcePlayAnimation ----
 
 	[Fact]
@@ -295,7 +291,7 @@ public class ScriptTests {
 	// ---- Projectile ----
 
 	static Projectile Fire(GameObject template, GameObject shooter, Vector3 from, float yaw, float duration = 5) {
-		Projectile p = Spawn(template, from, yaw).GetComponent<Projectile>();
+		Projectile p = Play.Spawn(template, from, yaw).GetComponent<Projectile>();
 		p.duration = duration;
 		p.Setup(shooter);
 		return p;
@@ -331,7 +327,7 @@ public class ScriptTests {
 		Play.Game();
 		Hero hero = Hero.instance;
 		hero.rechargeHealthDelay = 1000;
-		GameObject mage = Spawn(Levels.projectileMonster, new Vector3(0, 0, 40));
+		GameObject mage = Play.Spawn(Levels.projectileMonster, new Vector3(0, 0, 40));
 		// Flies north to south, into the hero at the origin.
 		Projectile p = Fire(Levels.projectileMonster.GetComponent<Monster>().projectilePrefab, mage, new Vector3(0, 0, 6), 180);
 		Play.Wait(1);
@@ -365,14 +361,14 @@ public class ScriptTests {
 		string[] tags = { "Monster", "Monster", "MonsterInForest", "Monster3", "Monster" };
 		Monster[] m = new Monster[5];
 		for (int i = 0; i < 5; i++) {
-			GameObject go = Spawn(Levels.meleeMonster, at + offsets[i]);
+			GameObject go = Play.Spawn(Levels.meleeMonster, at + offsets[i]);
 			go.tag = tags[i];
 			m[i] = go.GetComponent<Monster>();
 		}
 		Play.Wait(7);
 		Vector3[] before = m.Select(x => x.transform.position).ToArray();
 
-		GameObject splash = Spawn(Hero.instance.splashParticleType, at);
+		GameObject splash = Play.Spawn(Hero.instance.splashParticleType, at);
 		ParticleEmitter emitter = splash.GetComponent<ParticleEmitter>();
 		Play.Wait(0.1f);
 		Assert.True(emitter.emit);
@@ -399,7 +395,7 @@ public class ScriptTests {
 	// Drops a loot of the hero's profile onto the hero; tells whether it picked itself up.
 	static bool PicksItselfUp(string profile, LootAutoPickupReq req) {
 		GameObject template = Hero.instance.lootProfiles.First(x => x.name == profile).template;
-		GameObject loot = Spawn(template, Hero.instance.transform.position + Vector3.up);
+		GameObject loot = Play.Spawn(template, Hero.instance.transform.position + Vector3.up);
 		loot.GetComponent<Loot>().autoPickupReq = req;
 		Play.Wait(0.2f);
 		bool gone = loot == null;
@@ -463,7 +459,7 @@ public class ScriptTests {
 		Play.ClickOn("Items");
 		Play.Wait(0.3f);
 		GUIRecord phone = GUI.lastScreen.First(r => r.image == "Item_Phone");
-		Play.Click(phone.rect.x + phone.rect.width / 2, phone.rect.y + phone.rect.height / 2);
+		Play.ClickOn(phone);
 		Assert.Equal("phone1", Inventory.instance.GetSelectedItem().id);
 		Play.Click(700, 200);
 		Assert.True(Inventory.instance.GetSelectedItem() == null);

@@ -14,7 +14,7 @@ public class StoryJobsTests {
 		Select(go);
 		GUIRecord button = GUI.lastScreen.FirstOrDefault(r => r.kind == "Button" && r.text == verb);
 		Assert.True(button != null, "no verb \"" + verb + "\" for " + go.name);
-		Play.Click(button.rect.x + button.rect.width / 2, button.rect.y + button.rect.height / 2);
+		Play.ClickOn(button);
 	}
 
 	static void Use(string thing, string verb) { Use(GameObject.Find(thing), verb); }
@@ -37,7 +37,7 @@ public class StoryJobsTests {
 		Play.ClickOn("Items");
 		Play.Wait(0.3f);
 		GUIRecord phone = GUI.lastScreen.First(r => r.image == "Item_PhoneRinging");
-		Play.Click(phone.rect.x + phone.rect.width / 2, phone.rect.y + phone.rect.height / 2);
+		Play.ClickOn(phone);
 		Play.Wait(0.1f);
 		Play.ClickOn("Answer");
 	}
@@ -47,7 +47,7 @@ public class StoryJobsTests {
 		string[] icons = { "hero", "boyfriend", "skeletonmage", "corpse" };
 		for (int i = 0; i < 3000 && !done(); i++) {
 			GUIRecord icon = GUI.lastScreen.FirstOrDefault(r => r.kind == "Box" && icons.Contains(r.image));
-			if (icon != null) Play.Click(icon.rect.x + icon.rect.width / 2, icon.rect.y + icon.rect.height / 2);
+			if (icon != null) Play.ClickOn(icon);
 			else Engine.Frame();
 		}
 		Assert.True(done());
