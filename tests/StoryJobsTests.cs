@@ -224,7 +224,9 @@ public class StoryJobsTests {
 		Statistics.instance.FoundSecret2();
 		Use("Exit Door", "Go home");
 		Assert.True(Statistics.instance.wonGame);
-		Assert.Equal(new int[] { 7, 0, 1, 0, 2 }, new string[] { "PreviewHeroPointsEarned", "PreviewSecret1", "PreviewSecret2", "PreviewSecret3", "PreviewSpoonsFound" }.Select(PlayerPrefs.GetInt).ToArray());
+		// Kept beside the program, for the Ending to read.
+		Assert.Equal(new string[] { "PreviewHeroPointsEarned 7", "PreviewSecret1 0", "PreviewSecret2 1", "PreviewSecret3 0", "PreviewSpoonsFound 2" },
+			System.IO.File.ReadAllLines(System.IO.Path.Combine(System.AppContext.BaseDirectory, "PlayerPrefs.txt")));
 		Play.Wait(0.1f);
 		Assert.True(GameObject.Find("Hero") == null);
 		Assert.True(Camera.main == null);

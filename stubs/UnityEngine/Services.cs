@@ -68,9 +68,28 @@ namespace UnityEngine {
 		public static void ExternalEval(string script) { }
 	}
 
+	/// <summary>Kept between plays in PlayerPrefs.txt beside the program, one "key value" a line: read at the start, written on each SetInt.</summary>
 	public static class PlayerPrefs {
-		static Dictionary<string, int> ints = new Dictionary<string, int>();
-		public static void SetInt(string key, int value) { ints[key] = value; }
+		static readonly string file = System.IO.Path.Combine(System.AppContext.BaseDirectory, "PlayerPrefs.txt");
+		static Dictionary<string, int> ints = Load();
+
+		static Dictionary<string, int> Load() {
+			Dictionary<string, int> kept = new Dictionary<string, int>();
+			if (!System.IO.File.Exists(file)) return kept;
+			foreach (string line in System.IO.File.ReadAllLines(file)) {
+				int at = line.LastIndexOf(' '), v;
+				if (at > 0 && int.TryParse(line.Substring(at + 1), out v)) kept[line.Substring(0, at)] = v;
+			}
+			return kept;
+		}
+
+		public static void SetInt(string key, int value) {
+			ints[key] = value;
+			List<string> lines = new List<string>();
+			foreach (KeyValuePair<string, int> kv in ints) lines.Add(kv.Key + " " + kv.Value);
+			System.IO.File.WriteAllLines(file, lines);
+		}
+
 		public static int GetInt(string key) { int v; return ints.TryGetValue(key, out v) ? v : 0; }
 	}
 
