@@ -48,7 +48,7 @@ public static class Levels {
 		spiderbeast = MakeMonster("Spiderbeast", MonsterAttackType.Melee);
 
 		GameObject hero = BuildHero();
-		GameObject fps = Make.Thing("FPS", Vector3.zero);
+		GameObject fps = Make.Thing("FPS", new Vector3(0, 1, 0));
 		fps.AddComponent<GUIText>();
 		fps.AddComponent<HUDFPS>();
 		BuildCamera(hero, fps);

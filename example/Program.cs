@@ -26,6 +26,11 @@ public static class Program {
 			case "wait":
 				Engine.Run(Number(words, 1));
 				break;
+			case "frame":
+				float seconds = words.Length > 1 ? Number(words, 1) : 0.02f;
+				if (seconds <= 0) throw new FormatException("a frame takes more than 0 seconds");
+				Engine.frameTime = seconds;
+				break;
 			case "axis":
 				if (words.Length < 3) throw new FormatException("axis NAME VALUE");
 				Input.SetAxis(string.Join(" ", words, 1, words.Length - 2), Number(words, words.Length - 1));
@@ -55,6 +60,7 @@ public static class Program {
 			case "screen":
 				foreach (GUIRecord r in GUI.lastScreen) Console.WriteLine(r);
 				foreach (string seen in Camera.VisibleObjects()) Console.WriteLine(seen);
+				foreach (string heard in AudioSource.Playing()) Console.WriteLine(heard);
 				break;
 			default:
 				Console.WriteLine("Unknown command: " + words[0]);

@@ -133,8 +133,12 @@ public class HeroJobsTests {
 		hero.hasWeapon1 = true;
 		Play.Wait(0.1f);
 		Assert.Equal(0, hero.curWeaponID);
-		Play.ClickOn("x 20");
+		GUIRecord water = Play.Drawn("x 20");
+		Play.Do("click " + (int)(water.rect.x + 20) + " " + (int)(water.rect.y + 20) + " 1");
 		Assert.Equal(1, hero.curWeaponID);
+		Play.Wait(0.1f);
+		Assert.True(Play.Shows("x 20"));
+		Play.ClickOn(water);
 		Play.Wait(0.1f);
 		Assert.True(Play.Shows("x 19"));
 

@@ -7,13 +7,6 @@ using Xunit;
 /// power-ups, the pause menu, the FPS counter, the site lock, FaceCam and the scene touches.
 /// </summary>
 public class InterfaceJobsTests {
-	/// <summary>The stand-in's frames all take 0.02 s; this plays a slow machine by running the rest
-	/// of each frame at half speed, so 50 frames a second count as 25.</summary>
-	class Lag : MonoBehaviour {
-		void Update() { Time.timeScale = 0.5f; }
-		void LateUpdate() { Time.timeScale = 1; }
-	}
-
 	static GUIRecord Image(string image) {
 		return GUI.lastScreen.FirstOrDefault(r => r.image == image && r.kind != "DrawTexture");
 	}
@@ -212,19 +205,17 @@ public class InterfaceJobsTests {
 	public void FpsCounterShowsTheRateAndLowersQualityWhenSlow() {
 		Play.Game();
 		QualitySettings.currentLevel = QualityLevel.Good;
-		GUIText fps = GameObject.Find("FPS").GetComponent<GUIText>();
 		Play.Wait(0.6f);
-		Assert.Equal("50.00 FPS", fps.text);
-		Assert.Equal(Color.green, fps.material.color);
+		Assert.Equal(Color.green, Play.Drawn("50.00 FPS").color);
 
-		Hero.instance.gameObject.AddComponent<Lag>();
+		Play.Do("frame 0.05");
 		Play.Wait(5);
-		Assert.Equal("25.00 FPS", fps.text);
-		Assert.Equal(Color.yellow, fps.material.color);
+		Assert.Equal(Color.yellow, Play.Drawn("20.00 FPS").color);
 		Assert.Equal(QualityLevel.Good, QualitySettings.currentLevel);
-		Play.Wait(1.5f);
+		Play.Wait(1);
 		Assert.Equal(QualityLevel.Simple, QualitySettings.currentLevel);
 		QualitySettings.currentLevel = QualityLevel.Good;
+		Play.Do("frame");
 	}
 
 	// Job 17

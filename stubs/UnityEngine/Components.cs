@@ -87,21 +87,42 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>A placeholder sound: a name, nothing to hear.</summary>
+	/// <summary>A placeholder sound: a name and a length of one second, nothing to hear.</summary>
 	public class AudioClip : Object {
+		internal float length = 1;
 		public AudioClip(string name) { this.name = name; }
 	}
 
-	/// <summary>Keeps what it is told to play; nothing sounds.</summary>
+	/// <summary>Keeps what it is told to play, until a clip that does not loop has run its length; nothing sounds.</summary>
 	public class AudioSource : Component {
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1;
-		public bool isPlaying { get; private set; }
+		AudioClip sounding;
+		float time;
+		public bool isPlaying { get { return sounding; } }
 
-		public void Play() { isPlaying = clip; }
-		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { isPlaying = clip; }
+		public void Play() { Begin(clip); }
+		public void Stop() { sounding = null; }
+		public void PlayOneShot(AudioClip clip) { Begin(clip); }
+		void Begin(AudioClip c) { sounding = c; time = 0; }
+
+		internal void Advance(float dt) {
+			if (!sounding || AudioListener.pause) return;
+			time += dt;
+			if (!loop && time >= sounding.length) sounding = null;
+		}
+
+		/// <summary>For the host: whether the listener is paused or muted, then each sound playing, as "Sound CLIP on OBJECT".</summary>
+		public static List<string> Playing() {
+			List<string> heard = new List<string>();
+			if (AudioListener.pause) heard.Add("Audio paused");
+			if (AudioListener.volume == 0) heard.Add("Audio muted");
+			foreach (AudioSource a in Engine.Components<AudioSource>()) {
+				if (a.isPlaying) heard.Add("Sound " + a.sounding.name + " on " + a.go.name);
+			}
+			return heard;
+		}
 	}
 
 	public class AudioListener : Behaviour {

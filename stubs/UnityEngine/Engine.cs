@@ -34,7 +34,8 @@ namespace UnityEngine {
 		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static int levelToLoad = -1;
 
-		public const float frameTime = 0.02f;
+		/// <summary>The real time each frame takes; the host sets it.</summary>
+		public static float frameTime = 0.02f;
 		internal static int frameCount;
 		internal static double time, fixedTime;
 		internal static float deltaTime;
@@ -101,6 +102,7 @@ namespace UnityEngine {
 			RunCoroutines(co => co.routine.Current == null || co.routine.Current is WaitForSeconds
 				? co.stepFrame < frameCount && time + 1e-6 >= co.resumeAt : false);
 			foreach (Animation a in Components<Animation>()) a.Advance(deltaTime);
+			foreach (AudioSource a in Components<AudioSource>()) a.Advance(deltaTime);
 			Broadcast("LateUpdate");
 			foreach (Camera cam in Components<Camera>()) {
 				if (!cam.enabled) continue;

@@ -8,7 +8,8 @@ namespace UnityEngine {
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-	/// <summary>One control drawn in a frame: its kind, absolute rect (GUI coordinates, origin top-left), text, image name, state and GUI.color.</summary>
+	/// <summary>One control drawn in a frame: its kind, absolute rect (GUI coordinates, origin top-left), text, image name, state, GUI.color
+	/// (a GUIText's material colour) and a label's text colour.</summary>
 	public sealed class GUIRecord {
 		public string kind;
 		public Rect rect;
@@ -16,6 +17,7 @@ namespace UnityEngine {
 		public string image;
 		public bool on;
 		public Color color;
+		public Color textColor = Color.white;
 
 		public override string ToString() {
 			StringBuilder s = new StringBuilder(kind);
@@ -24,6 +26,7 @@ namespace UnityEngine {
 			if (image != null) s.Append(" image=").Append(image.Length > 0 ? image : "(unnamed)");
 			if (kind == "Toggle" || kind == "Toolbar" || kind == "SelectionGrid") s.Append(on ? " on" : " off");
 			if (color != Color.white) s.Append(" color=").Append(color);
+			if (textColor != Color.white) s.Append(" textColor=").Append(textColor);
 			return s.ToString();
 		}
 
@@ -189,10 +192,19 @@ namespace UnityEngine {
 
 		internal static void BeginFrame() {
 			drawing = new List<GUIRecord>();
-			clickPending = Input.GetMouseButtonUp(0);
+			// Controls answer any mouse button.
+			clickPending = false;
+			for (int button = 0; button < 8; button++) clickPending |= Input.GetMouseButtonUp(button);
 			Vector3 m = Input.mousePosition;
 			clickPoint = new Vector2(m.x, Screen.height - m.y);
 			BeginOnGUI();
+			// The camera draws each GUIText (top-left at its viewport position) under what OnGUI draws.
+			foreach (GUIText t in Engine.Components<GUIText>()) {
+				if (!t.enabled) continue;
+				Vector3 p = t.transform.position;
+				Vector2 size = skin.label.CalcSize(new GUIContent(t.text));
+				drawing.Add(new GUIRecord { kind = "GUIText", rect = new Rect(p.x * Screen.width, (1 - p.y) * Screen.height, size.x, size.y), text = t.text, color = t.material.color });
+			}
 		}
 
 		internal static void BeginOnGUI() {
@@ -235,8 +247,9 @@ namespace UnityEngine {
 		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Hit(Add("Button", position, content, false)); }
 
 		public static void Label(Rect position, string text) { Add("Label", position, text, null, false); }
-		public static void Label(Rect position, string text, GUIStyle style) { Add("Label", position, text, null, false); }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { Add("Label", position, content, false); }
+		public static void Label(Rect position, string text, GUIStyle style) { Add("Label", position, text, null, false); TextColor(style); }
+		public static void Label(Rect position, GUIContent content, GUIStyle style) { Add("Label", position, content, false); TextColor(style); }
+		static void TextColor(GUIStyle style) { if (style != null && style.normal != null) drawing[drawing.Count - 1].textColor = style.normal.textColor; }
 
 		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) {
 			return Hit(Add("Toggle", position, content, value)) ? !value : value;

@@ -360,8 +360,8 @@ namespace UnityEngine {
 			return new Vector3((nx + 1) * 0.5f * Screen.width, (ny + 1) * 0.5f * Screen.height, local.z);
 		}
 
-		/// <summary>For the host: each object with a collider or renderer in view of an enabled screen camera,
-		/// as "NAME at (X, Y)" in GUI coordinates (origin top-left).</summary>
+		/// <summary>For the host: each object with a collider, a renderer or an emitting particle emitter in view of an enabled screen camera,
+		/// as "NAME at (X, Y)" in GUI coordinates (origin top-left), with its renderer's colour where it is not white and "emitting" where it emits.</summary>
 		public static List<string> VisibleObjects() {
 			List<string> seen = new List<string>();
 			foreach (Camera cam in Engine.Components<Camera>()) {
@@ -369,10 +369,15 @@ namespace UnityEngine {
 				foreach (GameObject go in Engine.scene.ToArray()) {
 					if (!go.active || go.destroyed || !Physics.Others(cam.go, go.transform)) continue;
 					if ((cam.cullingMask & (1 << go.layer)) == 0) continue;
-					if (go.GetComponent<Collider>() == null && go.GetComponent<Renderer>() == null) continue;
+					Renderer r = go.GetComponent<Renderer>();
+					ParticleEmitter e = go.GetComponent<ParticleEmitter>();
+					bool emitting = e != null && e.emit;
+					if (go.GetComponent<Collider>() == null && r == null && !emitting) continue;
 					Vector3 p = cam.WorldToScreenPoint(go.transform.position);
 					if (p.z <= 0 || p.x < 0 || p.x > Screen.width || p.y < 0 || p.y > Screen.height) continue;
 					string line = go.name + " at (" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(Screen.height - p.y) + ")";
+					if (r != null && r.material.color != Color.white) line += " color=" + r.material.color;
+					if (emitting) line += " emitting";
 					if (!seen.Contains(line)) seen.Add(line);
 				}
 			}
