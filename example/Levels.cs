@@ -128,6 +128,7 @@ public static class Levels {
 
 		Hero h = hero.AddComponent<Hero>();
 		h.respawnSpot = respawn;
+		h.hasWeapon3 = true;
 		h.sfxUgh = Make.Sound("ugh");
 		h.sfxPickupLoot = Make.Sound("pickup_loot");
 		h.fireballType = MakeProjectile("Fireball", 1000);

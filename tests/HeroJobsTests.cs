@@ -189,7 +189,6 @@ public class HeroJobsTests {
 		Play.Game();
 		Hero hero = Hero.instance;
 		Transform t = hero.transform;
-		hero.hasWeapon3 = true;
 		Hold("Weapon3", 1, 0.1f);
 		Hold("Fire1", 1, 0.02f);
 		Assert.Equal(17, hero.curPotions);
