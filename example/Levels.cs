@@ -45,7 +45,7 @@ public static class Levels {
 		meleeMonster = MakeMonster("Skeleton", MonsterAttackType.Melee);
 		projectileMonster = MakeMonster("Skeleton Mage", MonsterAttackType.Projectile);
 		explodingMonster = MakeMonster("Boomer", MonsterAttackType.Explode);
-		spiderbeast = MakeMonster("Spiderbeast", MonsterAttackType.Melee);
+		spiderbeast = MakeMonster("Spiderbeast", MonsterAttackType.Melee, "MonsterInForest");
 
 		GameObject hero = BuildHero();
 		GameObject fps = Make.Thing("FPS", Vector3.zero);
@@ -226,7 +226,9 @@ public static class Levels {
 	static void BuildMonsterSpawns() {
 		GameObject manager = Make.Thing("MonsterSpawnManager", new Vector3(-20, 0, 0), null, "StateFlagHandler");
 		MonsterSpawnManager msm = manager.AddComponent<MonsterSpawnManager>();
-		msm.monsterTemplate = meleeMonster;
+		// The forest's own monsters, which Try Again clears; the events' keep the tag "Monster".
+		msm.monsterTag = "MonsterInForest";
+		msm.monsterTemplate = MakeMonster("Skeleton", MonsterAttackType.Melee, msm.monsterTag);
 		msm.advancedMonsterTemplate = spiderbeast;
 		msm.waitForFlagBeforeSpawning = "QuestsActive";
 		for (int i = 0; i < 4; i++) {
@@ -235,8 +237,8 @@ public static class Levels {
 		}
 	}
 
-	static GameObject MakeMonster(string name, MonsterAttackType attackType) {
-		GameObject go = Make.Thing(name, Vector3.zero, null, "Monster");
+	static GameObject MakeMonster(string name, MonsterAttackType attackType, string tag = "Monster") {
+		GameObject go = Make.Thing(name, Vector3.zero, null, tag);
 		go.AddComponent<CharacterController>();
 		Animation anim = Make.Clips(go, "crawl", "crawl_standup", "idle", "walk", "attack", "attack2", "enraged",
 			"die", "die2", "dead_standup");

@@ -208,9 +208,9 @@ public class HeroJobsTests {
 		Play.GoTo(spot.gameObject, 15);
 		GameState.instance.SetStateFlag("QuestsActive", 1);
 		Play.Wait(29);
-		Assert.Empty(GameObject.FindGameObjectsWithTag("Monster"));
+		Assert.Empty(GameObject.FindGameObjectsWithTag("MonsterInForest"));
 		Play.Wait(1.5f);
-		GameObject[] spawned = GameObject.FindGameObjectsWithTag("Monster");
+		GameObject[] spawned = GameObject.FindGameObjectsWithTag("MonsterInForest");
 		Assert.NotEmpty(spawned);
 		Monster m = spawned.Select(x => x.GetComponent<Monster>()).OrderBy(x => Vector3.Distance(x.transform.position, spot.position)).First();
 		Assert.True(Vector3.Distance(m.transform.position, spot.position) < 1);
@@ -263,8 +263,7 @@ public class HeroJobsTests {
 		hero.curPotions = 2;
 		GameObject spoon = GameObject.Find("Spoon");
 		Play.GoTo(spoon);
-		GameObject lurker = Play.Spawn(Levels.meleeMonster, spoon.transform.position + new Vector3(0, 0, 5));
-		lurker.tag = "MonsterInForest";
+		GameObject lurker = Play.Spawn(GameObject.Find("MonsterSpawnManager").GetComponent<MonsterSpawnManager>().monsterTemplate, spoon.transform.position + new Vector3(0, 0, 5));
 		hero.onDamaged(100);
 		Play.Wait(0.1f);
 		Assert.True(Play.Shows("You Have Died"));
