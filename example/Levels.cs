@@ -221,8 +221,8 @@ public static class Levels {
 		cam.AddComponent<FrontierCamera>().target = hero.transform;
 	}
 
-	// Spots off to the west of the path, so the monsters come over to it; the manager waits for
-	// the quests to start (or for a full inventory).
+	// Spots by the west side of the path (the first off to the west, before the walls begin), so
+	// the monsters come over to it; the manager waits for the quests to start (or for a full inventory).
 	static void BuildMonsterSpawns() {
 		GameObject manager = Make.Thing("MonsterSpawnManager", new Vector3(-20, 0, 0), null, "StateFlagHandler");
 		MonsterSpawnManager msm = manager.AddComponent<MonsterSpawnManager>();
@@ -232,7 +232,7 @@ public static class Levels {
 		msm.advancedMonsterTemplate = spiderbeast;
 		msm.waitForFlagBeforeSpawning = "QuestsActive";
 		for (int i = 0; i < 4; i++) {
-			GameObject spot = Make.Thing("MonsterSpawnSpot" + (i + 1), new Vector3(-20 - 2 * (i % 2), 0, 15 + 20 * i), null, "MonsterSpawnSpot");
+			GameObject spot = Make.Thing("MonsterSpawnSpot" + (i + 1), new Vector3(i == 0 ? -20 : -6, 0, 15 + 20 * i), null, "MonsterSpawnSpot");
 			spot.transform.rotation = Quaternion.Euler(0, 90, 0);
 		}
 	}

@@ -31,7 +31,7 @@ public static class World {
 		GameObject wall = Make.Thing("Demonic Barrier", new Vector3(0, 1.5f, 20), null, "StateFlagHandler");
 		// Layer 9: a wall the follow camera pulls in at.
 		wall.layer = 9;
-		Make.Box(wall, new Vector3(8, 3, 0.5f));
+		Make.Box(wall, new Vector3(16, 3, 0.5f));
 		wall.AddComponent<Renderer>();
 		StoryWall story = wall.AddComponent<StoryWall>();
 		story.stateFlagToDisableWall = "Recv_HolyWater";
@@ -40,6 +40,10 @@ public static class World {
 		rule.stateFlag = "Event_Phonecall_End";
 		rule.message = "Christopher said I need holy power to get through this. The pious grave had a jug...";
 		story.messages = new StoryWallRule[] { rule };
+		// Plain walls close the path from the story wall to the exit door, so nothing is walked around.
+		Wall("West Wall", new Vector3(-8, 1.5f, 96), new Vector3(1, 3, 152));
+		Wall("East Wall", new Vector3(8, 1.5f, 96), new Vector3(1, 3, 152));
+		Wall("North Wall", new Vector3(0, 1.5f, 172), new Vector3(17, 3, 1));
 
 		// A verb of every other kind.
 		Flower("flower_red", "Red Flower", new Vector3(3, 0.25f, 24));
@@ -94,7 +98,8 @@ public static class World {
 			Once("Listen", "corpsetalk", "msg=The statues by the crypt spell out whatever Destriel likes. Make them spell VANQUISH, and I'll rest easy.", "GetQuest_Defiance"),
 			tell);
 
-		// Statue blockade 1: switches a to die1 toggle barriers 3 to 7; c, d and die1 lower them all.
+		// Statue blockade 1: switches a to die1 toggle barriers 3 to 7, rows across the path one
+		// behind another; c, d and die1 lower them all.
 		GameObject blockade1 = Make.Thing("Event_StatueBlockade1", new Vector3(0, 0, 84));
 		blockade1.AddComponent<AudioSource>().clip = Make.Sound("statues_move");
 		blockade1.AddComponent<Event_StatueBlockade1>().eventCamera = EventCamera("EventCamera_StatueBlockade1", new Vector3(0, 6, 78), new Vector3(0, 1, 90));
@@ -102,18 +107,19 @@ public static class World {
 		for (int i = 0; i < 5; i++) {
 			Switch(switches1[i], "Lever", "A lever set in a stone post. Statues stand beyond it.", "Pull lever", "switch", new Vector3(-6 + 3 * i, 0.5f, 80));
 		}
-		Barrier("Statue1Barrier3", new Vector3(-6, 0, 90), true, "c", "die1");
-		Barrier("Statue1Barrier4", new Vector3(-3, 0, 90), false, "a", "c");
+		Barrier("Statue1Barrier3", new Vector3(0, 0, 86), true, "c", "die1");
+		Barrier("Statue1Barrier4", new Vector3(0, 0, 88), false, "a", "c");
 		Barrier("Statue1Barrier5", new Vector3(0, 0, 90), false, "a", "b", "die1");
-		Barrier("Statue1Barrier6", new Vector3(3, 0, 90), false, "b", "d");
-		Barrier("Statue1Barrier7", new Vector3(6, 0, 90), true, "d", "die1");
+		Barrier("Statue1Barrier6", new Vector3(0, 0, 92), false, "b", "d");
+		Barrier("Statue1Barrier7", new Vector3(0, 0, 94), true, "d", "die1");
 
 		// The word puzzle: letters 0 to 3 face +x, -z, -x and +z; the statues start on SPECTRAL.
 		Transform statues = Make.Thing("RotatingStatues", new Vector3(0, 0, 100)).transform;
 		string start = "SPECTRAL", christop = "CHRISTOP", filler = "GRAVEYRD", vanquish = "VANQUISH";
 		for (int i = 0; i < 8; i++) {
 			GameObject statue = Make.Thing("RotatingStatue" + (i + 1), new Vector3(-7 + 2 * i, 1, 100), statues);
-			Make.Box(statue, new Vector3(1, 2, 1));
+			// Half a unit wide, so the hero (one unit) passes between them.
+			Make.Box(statue, new Vector3(0.5f, 2, 0.5f));
 			statue.AddComponent<Renderer>();
 			statue.AddComponent<AudioSource>().clip = Make.Sound("statue_turn");
 			RotatingStatue r = statue.AddComponent<RotatingStatue>();
@@ -134,11 +140,11 @@ public static class World {
 			Switch(switches2[i], "Binding Book", "A binding book on a stand. Reading it aloud moves the statues.", "Read book", "switch2", new Vector3(-6 + 3 * i, 0.75f, 112)).transform.parent = stand.transform;
 			stand.SetActiveRecursively(false);
 		}
-		Barrier("StatueBarrier10", new Vector3(-6, 0, 120), false, "e", "h");
-		Barrier("StatueBarrier13", new Vector3(-3, 0, 120), false, "e", "f");
+		Barrier("StatueBarrier10", new Vector3(0, 0, 116), false, "e", "h");
+		Barrier("StatueBarrier13", new Vector3(0, 0, 118), false, "e", "f");
 		Barrier("StatueBarrier14", new Vector3(0, 0, 120), false, "f", "die2");
-		Barrier("StatueBarrier15", new Vector3(3, 0, 120), true, "g", "die2");
-		Barrier("StatueBarrier18", new Vector3(6, 0, 120), false, "g", "h", "die2");
+		Barrier("StatueBarrier15", new Vector3(0, 0, 122), true, "g", "die2");
+		Barrier("StatueBarrier18", new Vector3(0, 0, 124), false, "g", "h", "die2");
 
 		// Christopher's trap: calling at his grave starts the dialogue, the fight, then the flowers.
 		Transform trapArea = Make.Thing("ChristopherTrap", new Vector3(0, 0, 135)).transform;
@@ -231,6 +237,14 @@ public static class World {
 		return u;
 	}
 
+	/// <summary>A plain wall on layer 9, which the follow camera pulls in at.</summary>
+	static void Wall(string name, Vector3 position, Vector3 size) {
+		GameObject go = Make.Thing(name, position);
+		go.layer = 9;
+		Make.Box(go, size);
+		go.AddComponent<Renderer>();
+	}
+
 	static GameObject Trigger(string name, Vector3 position, Vector3 size) {
 		GameObject go = Make.Thing(name, position);
 		go.layer = ignoreRaycast;
@@ -253,14 +267,14 @@ public static class World {
 		return go;
 	}
 
-	/// <summary>A barrier statue: its child is the solid statue, gone while it is lowered.</summary>
+	/// <summary>A barrier statue: its child is the solid statue across the path, gone while it is lowered.</summary>
 	static void Barrier(string name, Vector3 position, bool startsLowered, params string[] switchNames) {
 		GameObject go = Make.Thing(name, position, null, "StateFlagHandler");
 		StatueBarrier b = go.AddComponent<StatueBarrier>();
 		b.switchNames = switchNames;
 		b.startsLowered = startsLowered;
 		GameObject statue = Make.Thing(name + " statue", position + new Vector3(0, 1.5f, 0), go.transform);
-		Make.Box(statue, new Vector3(2, 3, 1));
+		Make.Box(statue, new Vector3(15, 3, 1));
 		statue.AddComponent<Renderer>();
 	}
 }

@@ -191,7 +191,7 @@ public class StoryJobsTests {
 		for (int i = 0; i < 500 && hero.transform.position.z < 4; i++) Engine.Frame();
 		Assert.True(Play.Shows("Click"));
 		State.SetStateFlag("Event_Phonecall", 1);
-		hero.transform.position = new Vector3(0, 0, 16);
+		hero.transform.position = new Vector3(6, 0, 16);
 		Play.Wait(2);
 		Assert.InRange(hero.transform.position.z, 18, 19.9f);
 		Assert.True(Play.Shows("shimmering"));
