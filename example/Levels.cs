@@ -173,7 +173,8 @@ public static class Levels {
 		gui.staminaMeter.name = "meter_stamina";
 		string[] icons = { "hero", "boyfriend", "skeletonmage", "corpse", "Weapon_Holywater", "Weapon_Fireball", "GUI_Powerup",
 			"Item_Phone", "Item_PhoneRinging", "Item_Bone", "Item_BottleEmpty", "Item_BottleFull", "Item_Staff",
-			"Item_FlowerRed", "Item_FlowerPink", "Item_FlowerPurple", "Item_Spoon" };
+			"Item_FlowerRed", "Item_FlowerPink", "Item_FlowerPurple", "Item_Spoon", "Item_Candle", "Item_Locket",
+			"Item_PrayerCard" };
 		gui.icons = new IconList[icons.Length];
 		for (int i = 0; i < icons.Length; i++) {
 			gui.icons[i] = new IconList();
@@ -210,6 +211,9 @@ public static class Levels {
 			Item("flower_pink", "Pink Flower", "A pink flower.", "Item_FlowerPink", null, 99),
 			Item("flower_purple", "Purple Flower", "A purple flower.", "Item_FlowerPurple", null, 99),
 			Item("spoon", "Spoon", "A <u>spoon</u>. Who buries a spoon?", "Item_Spoon", null, 99),
+			Item("candle", "Candle Stub", "A church candle, <s>good for hours</s> good for minutes.", "Item_Candle", null),
+			Item("locket", "Locket", "A silver locket. Inside, a tiny portrait <img=boyfriend> of a smiling man.", "Item_Locket", null),
+			Item("prayercard", "Prayer Card", "A prayer card, its words worn away but the last.\n<align=right>Amen.", "Item_PrayerCard", null),
 		};
 
 		cam.AddComponent<CameraEffect>();

@@ -72,6 +72,13 @@ public static class World {
 		charge.requireItemID = "magicstaff0";
 		Thing("Altar of Fire", "An altar with a fire that does not burn down.", new Vector3(-3, 0.5f, 40), new Vector3(1, 1, 1), charge);
 		Flower("flower_purple", "Purple Flower", new Vector3(3, 0.25f, 44));
+		// Three more kinds of item, so the inventory fills more than a page.
+		Thing("Candle Stub", "A candle stub on a grave, long gone out.", new Vector3(-3, 0.25f, 44), new Vector3(0.5f, 0.5f, 0.5f),
+			Destroyed(Make.Verb("Take", "take", "candle")));
+		Thing("Locket", "A locket on a broken chain, glinting in the grass.", new Vector3(3, 0.25f, 48), new Vector3(0.5f, 0.5f, 0.5f),
+			Destroyed(Make.Verb("Take", "take", "locket")));
+		Thing("Prayer Card", "A prayer card, tucked into a wreath.", new Vector3(-3, 0.25f, 48), new Vector3(0.5f, 0.5f, 0.5f),
+			Destroyed(Make.Verb("Take", "take", "prayercard")));
 
 		// The graveyard quests: a cutaway on entering, then graves that want something.
 		GameObject quests = Trigger("EventRegion_GraveyardQuests", new Vector3(0, 1, 52), new Vector3(14, 2, 4));
