@@ -177,7 +177,8 @@ public static class World {
 		Thing("Christopher's Grave", "Christopher. Beloved husband.", new Vector3(0, 0.75f, 138), new Vector3(2, 1.5f, 1),
 			Once("Call to him", "", "", "ChristopherTrap"), flowers);
 
-		// The final portal: activating it brings bodyguards; the exit door opens when the boss falls.
+		// The final portal: activating it brings bodyguards, Boomers that blow themselves up; the exit
+		// door opens when the boss falls.
 		Transform portalArea = Make.Thing("FinalPortal", new Vector3(0, 0, 155)).transform;
 		UsageInfo activate = Make.Verb("Activate", "");
 		activate.requireFlag = "Event_ChristopherFlowers_Complete,!Event_FinalPortal";
@@ -187,7 +188,7 @@ public static class World {
 		portal.tag = "StateFlagHandler";
 		portal.transform.parent = portalArea;
 		Event_FinalPortal fight = portal.AddComponent<Event_FinalPortal>();
-		fight.lackeyTemplate = Levels.meleeMonster;
+		fight.lackeyTemplate = Levels.explodingMonster;
 		fight.bossTemplate = Levels.projectileMonster;
 		fight.bgm = Make.Sound("boss_fight");
 		Make.Thing("LackeySpawnSpot", new Vector3(-6, 0, 160), portalArea);

@@ -247,9 +247,16 @@ public class HeroJobsTests {
 		Assert.Equal(95, hero.curHealth);
 		Object.Destroy(mage);
 
-		GameObject boomer = Play.Spawn(Levels.explodingMonster, new Vector3(0, 0, 4));
-		Play.Wait(7);
-		Assert.Equal(75, hero.curHealth);
+		// The final portal's bodyguards are Boomers; its boss is put down at once.
+		hero.transform.position = new Vector3(0, 0, 153);
+		GameState.instance.SetStateFlag("Event_FinalPortal", 1);
+		Play.Wait(0.1f);
+		Play.ClickOn("bodyguards.");
+		Play.Wait(0.1f);
+		GameObject.Find("Skeleton Mage(Clone)").GetComponent<Monster>().OnDamaged(999, true);
+		GameObject boomer = GameObject.Find("Boomer(Clone)");
+		Play.Wait(8);
+		Assert.Equal(55, hero.curHealth);
 		Assert.True(GameObject.Find("Explosion(Clone)") != null);
 		Play.Wait(1.5f);
 		Assert.True(boomer == null);

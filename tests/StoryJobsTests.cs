@@ -347,7 +347,7 @@ public class StoryJobsTests {
 		AudioSource music = Camera.main.audio;
 		Assert.Equal("boss_fight", music.clip.name);
 		Assert.True(music.isPlaying);
-		Assert.Equal(2, GameObject.FindGameObjectsWithTag("Monster").Count(m => m.name == "Skeleton(Clone)"));
+		Assert.Equal(2, GameObject.FindGameObjectsWithTag("Monster").Count(m => m.name == "Boomer(Clone)"));
 		Play.Wait(2);
 		Assert.True(GameObject.Find("Exit Door") == null);
 		GameObject.Find("Skeleton Mage(Clone)").GetComponent<Monster>().OnDamaged(999, true);
