@@ -45,7 +45,7 @@ public static class Levels {
 		meleeMonster = MakeMonster("Skeleton", MonsterAttackType.Melee);
 		projectileMonster = MakeMonster("Skeleton Mage", MonsterAttackType.Projectile);
 		explodingMonster = MakeMonster("Boomer", MonsterAttackType.Explode);
-		spiderbeast = MakeMonster("Spiderbeast", MonsterAttackType.Melee);
+		spiderbeast = MakeMonster("Spiderbeast", MonsterAttackType.Melee, "MonsterInForest");
 
 		GameObject hero = BuildHero();
 		GameObject fps = Make.Thing("FPS", new Vector3(0, 1, 0));
@@ -128,6 +128,7 @@ public static class Levels {
 
 		Hero h = hero.AddComponent<Hero>();
 		h.respawnSpot = respawn;
+		h.hasWeapon3 = true;
 		h.sfxUgh = Make.Sound("ugh");
 		h.sfxPickupLoot = Make.Sound("pickup_loot");
 		h.fireballType = MakeProjectile("Fireball", 1000);
@@ -172,7 +173,8 @@ public static class Levels {
 		gui.staminaMeter.name = "meter_stamina";
 		string[] icons = { "hero", "boyfriend", "skeletonmage", "corpse", "Weapon_Holywater", "Weapon_Fireball", "GUI_Powerup",
 			"Item_Phone", "Item_PhoneRinging", "Item_Bone", "Item_BottleEmpty", "Item_BottleFull", "Item_Staff",
-			"Item_FlowerRed", "Item_FlowerPink", "Item_FlowerPurple", "Item_Spoon" };
+			"Item_FlowerRed", "Item_FlowerPink", "Item_FlowerPurple", "Item_Spoon", "Item_Candle", "Item_Locket",
+			"Item_PrayerCard" };
 		gui.icons = new IconList[icons.Length];
 		for (int i = 0; i < icons.Length; i++) {
 			gui.icons[i] = new IconList();
@@ -209,6 +211,9 @@ public static class Levels {
 			Item("flower_pink", "Pink Flower", "A pink flower.", "Item_FlowerPink", null, 99),
 			Item("flower_purple", "Purple Flower", "A purple flower.", "Item_FlowerPurple", null, 99),
 			Item("spoon", "Spoon", "A <u>spoon</u>. Who buries a spoon?", "Item_Spoon", null, 99),
+			Item("candle", "Candle Stub", "A church candle, <s>good for hours</s> good for minutes.", "Item_Candle", null),
+			Item("locket", "Locket", "A silver locket. Inside, a tiny portrait <img=boyfriend> of a smiling man.", "Item_Locket", null),
+			Item("prayercard", "Prayer Card", "A prayer card, its words worn away but the last.\n<align=right>Amen.", "Item_PrayerCard", null),
 		};
 
 		cam.AddComponent<CameraEffect>();
@@ -220,22 +225,24 @@ public static class Levels {
 		cam.AddComponent<FrontierCamera>().target = hero.transform;
 	}
 
-	// Spots off to the west of the path, so the monsters come over to it; the manager waits for
-	// the quests to start (or for a full inventory).
+	// Spots by the west side of the path (the first off to the west, before the walls begin), so
+	// the monsters come over to it; the manager waits for the quests to start (or for a full inventory).
 	static void BuildMonsterSpawns() {
 		GameObject manager = Make.Thing("MonsterSpawnManager", new Vector3(-20, 0, 0), null, "StateFlagHandler");
 		MonsterSpawnManager msm = manager.AddComponent<MonsterSpawnManager>();
-		msm.monsterTemplate = meleeMonster;
+		// The forest's own monsters, which Try Again clears; the events' keep the tag "Monster".
+		msm.monsterTag = "MonsterInForest";
+		msm.monsterTemplate = MakeMonster("Skeleton", MonsterAttackType.Melee, msm.monsterTag);
 		msm.advancedMonsterTemplate = spiderbeast;
 		msm.waitForFlagBeforeSpawning = "QuestsActive";
 		for (int i = 0; i < 4; i++) {
-			GameObject spot = Make.Thing("MonsterSpawnSpot" + (i + 1), new Vector3(-20 - 2 * (i % 2), 0, 15 + 20 * i), null, "MonsterSpawnSpot");
+			GameObject spot = Make.Thing("MonsterSpawnSpot" + (i + 1), new Vector3(i == 0 ? -20 : -6, 0, 15 + 20 * i), null, "MonsterSpawnSpot");
 			spot.transform.rotation = Quaternion.Euler(0, 90, 0);
 		}
 	}
 
-	static GameObject MakeMonster(string name, MonsterAttackType attackType) {
-		GameObject go = Make.Thing(name, Vector3.zero, null, "Monster");
+	static GameObject MakeMonster(string name, MonsterAttackType attackType, string tag = "Monster") {
+		GameObject go = Make.Thing(name, Vector3.zero, null, tag);
 		go.AddComponent<CharacterController>();
 		Animation anim = Make.Clips(go, "crawl", "crawl_standup", "idle", "walk", "attack", "attack2", "enraged",
 			"die", "die2", "dead_standup");

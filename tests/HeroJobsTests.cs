@@ -193,7 +193,6 @@ public class HeroJobsTests {
 		Play.Game();
 		Hero hero = Hero.instance;
 		Transform t = hero.transform;
-		hero.hasWeapon3 = true;
 		Hold("Weapon3", 1, 0.1f);
 		Hold("Fire1", 1, 0.02f);
 		Assert.Equal(17, hero.curPotions);
@@ -213,9 +212,9 @@ public class HeroJobsTests {
 		Play.GoTo(spot.gameObject, 15);
 		GameState.instance.SetStateFlag("QuestsActive", 1);
 		Play.Wait(29);
-		Assert.Empty(GameObject.FindGameObjectsWithTag("Monster"));
+		Assert.Empty(GameObject.FindGameObjectsWithTag("MonsterInForest"));
 		Play.Wait(1.5f);
-		GameObject[] spawned = GameObject.FindGameObjectsWithTag("Monster");
+		GameObject[] spawned = GameObject.FindGameObjectsWithTag("MonsterInForest");
 		Assert.NotEmpty(spawned);
 		Monster m = spawned.Select(x => x.GetComponent<Monster>()).OrderBy(x => Vector3.Distance(x.transform.position, spot.position)).First();
 		Assert.True(Vector3.Distance(m.transform.position, spot.position) < 1);
@@ -252,9 +251,16 @@ public class HeroJobsTests {
 		Assert.Equal(95, hero.curHealth);
 		Object.Destroy(mage);
 
-		GameObject boomer = Play.Spawn(Levels.explodingMonster, new Vector3(0, 0, 4));
-		Play.Wait(7);
-		Assert.Equal(75, hero.curHealth);
+		// The final portal's bodyguards are Boomers; its boss is put down at once.
+		hero.transform.position = new Vector3(0, 0, 153);
+		GameState.instance.SetStateFlag("Event_FinalPortal", 1);
+		Play.Wait(0.1f);
+		Play.ClickOn("bodyguards.");
+		Play.Wait(0.1f);
+		GameObject.Find("Skeleton Mage(Clone)").GetComponent<Monster>().OnDamaged(999, true);
+		GameObject boomer = GameObject.Find("Boomer(Clone)");
+		Play.Wait(8);
+		Assert.Equal(55, hero.curHealth);
 		Assert.True(GameObject.Find("Explosion(Clone)") != null);
 		Play.Wait(1.5f);
 		Assert.True(boomer == null);
@@ -268,8 +274,7 @@ public class HeroJobsTests {
 		hero.curPotions = 2;
 		GameObject spoon = GameObject.Find("Spoon");
 		Play.GoTo(spoon);
-		GameObject lurker = Play.Spawn(Levels.meleeMonster, spoon.transform.position + new Vector3(0, 0, 5));
-		lurker.tag = "MonsterInForest";
+		GameObject lurker = Play.Spawn(GameObject.Find("MonsterSpawnManager").GetComponent<MonsterSpawnManager>().monsterTemplate, spoon.transform.position + new Vector3(0, 0, 5));
 		hero.onDamaged(100);
 		Play.Wait(0.1f);
 		Assert.True(Play.Shows("You Have Died"));

@@ -191,7 +191,7 @@ public class StoryJobsTests {
 		for (int i = 0; i < 500 && hero.transform.position.z < 4; i++) Engine.Frame();
 		Assert.True(Play.Shows("Click"));
 		State.SetStateFlag("Event_Phonecall", 1);
-		hero.transform.position = new Vector3(0, 0, 16);
+		hero.transform.position = new Vector3(6, 0, 16);
 		Play.Wait(2);
 		Assert.InRange(hero.transform.position.z, 18, 19.9f);
 		Assert.True(Play.Shows("shimmering"));
@@ -349,7 +349,7 @@ public class StoryJobsTests {
 		AudioSource music = Camera.main.audio;
 		Assert.Equal("boss_fight", music.clip.name);
 		Assert.True(music.isPlaying);
-		Assert.Equal(2, GameObject.FindGameObjectsWithTag("Monster").Count(m => m.name == "Skeleton(Clone)"));
+		Assert.Equal(2, GameObject.FindGameObjectsWithTag("Monster").Count(m => m.name == "Boomer(Clone)"));
 		Play.Wait(2);
 		Assert.True(GameObject.Find("Exit Door") == null);
 		GameObject.Find("Skeleton Mage(Clone)").GetComponent<Monster>().OnDamaged(999, true);
