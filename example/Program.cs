@@ -27,7 +27,7 @@ public static class Program {
 				Engine.Run(Number(words, 1));
 				break;
 			case "frame":
-				float seconds = words.Length > 1 ? Number(words, 1) : 0.02f;
+				float seconds = words.Length > 1 ? Number(words, 1) : Engine.standardFrameTime;
 				if (seconds <= 0) throw new FormatException("a frame takes more than 0 seconds");
 				Engine.frameTime = seconds;
 				break;

@@ -18,7 +18,7 @@ static class Play {
 		Statistics.instance = new Statistics();
 		Usage.isUsing = false;
 		Time.timeScale = 1;
-		Engine.frameTime = 0.02f;
+		Engine.frameTime = Engine.standardFrameTime;
 		AudioListener.pause = false;
 		Random.seed = 1;
 		foreach (string axis in axes) Input.SetAxis(axis, 0);

@@ -34,8 +34,9 @@ namespace UnityEngine {
 		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static int levelToLoad = -1;
 
-		/// <summary>The real time each frame takes; the host sets it.</summary>
-		public static float frameTime = 0.02f;
+		/// <summary>The real time each frame takes; the host sets it, standardFrameTime unless it does.</summary>
+		public const float standardFrameTime = 0.02f;
+		public static float frameTime = standardFrameTime;
 		internal static int frameCount;
 		internal static double time, fixedTime;
 		internal static float deltaTime;
