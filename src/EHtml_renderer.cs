@@ -320,8 +320,8 @@ public class EHtml_Renderer
 			}
 		}
 
-		// unfinished final paragraph
-		if (curPara.chunks.Count > 0) {
+		// unfinished final paragraph, or one that holds only floating images
+		if (curPara.chunks.Count > 0 || curPara.leftAlignedImages != null || curPara.rightAlignedImages != null) {
 			curPara.alignment = paragraphAlign;
 			paragraphs.Add(curPara);
 		}
@@ -473,8 +473,8 @@ public class EHtml_Renderer
 					if (leftSideHeight < size.y)
 						leftSideHeight = size.y;
 					
-					// do cache rect layout
-					chunk.cachedRect = new Rect(x, y0, size.x, size.y);
+					// do cache rect layout, each image right of the ones before it
+					chunk.cachedRect = new Rect(x + leftSideWidth - size.x, y0, size.x, size.y);
 				}
 			}
 
@@ -494,8 +494,8 @@ public class EHtml_Renderer
 					if (rightSideHeight < size.y)
 						rightSideHeight = size.y;
 					
-					// do cache rect layout
-					chunk.cachedRect = new Rect(x + (width-size.x), y0, size.x, size.y);
+					// do cache rect layout, each image left of the ones before it
+					chunk.cachedRect = new Rect(x + (width-rightSideWidth), y0, size.x, size.y);
 				}
 			}
 
@@ -533,13 +533,9 @@ public class EHtml_Renderer
 						size = new Vector2(0, 0);
 				}
 
-				// if the height is greater than this paragraph's max height, adjust
-				if (size.y > maxLineHeight) 
-					maxLineHeight = size.y;
-
 				// check for line fitting - if the line is too long, do a wordwrap (between
-				// chunks only - for simplicity and performance)
-				if (size.x + lineWidth + extraWidth > curLineStopX - curLineStartX + 1) {
+				// chunks only - for simplicity and performance); a chunk that starts a line stays on it
+				if (lineWidth > 0 && size.x + lineWidth + extraWidth > curLineStopX - curLineStartX + 1) {
 					// The line is the chunks from firstChunkOnLine up to, but not including, the
 					// current chunk.
 					var chunksOnLine = para.chunks.GetRange(firstChunkOnLine, loop - firstChunkOnLine);
@@ -561,6 +557,10 @@ public class EHtml_Renderer
 					x += extraWidth;
 					lineWidth += extraWidth;
 				}
+
+				// if the height is greater than this paragraph's max height, adjust
+				if (size.y > maxLineHeight) 
+					maxLineHeight = size.y;
 
 				chunk.cachedRect = new Rect(x, yNow, size.x, size.y);
 				x += size.x;
@@ -666,7 +666,7 @@ public class EHtml_Renderer
 				}
 
 				// Render the text if present
-				if (c.text != null) {
+				if (chunk.text != null) {
 					Rect cr = new Rect(r.x + chunk.cachedRect.x, r.y + chunk.cachedRect.y, chunk.cachedRect.width, chunk.cachedRect.height);
 					info.Draw(cr, c, worker);
 					if (info.isUnderlined) 

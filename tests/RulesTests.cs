@@ -203,6 +203,21 @@ public class RulesTests {
 		Assert.Equal("7,0 20x40", h.Image(0));
 		Assert.Equal("34,0 10x8", h.Image(1));
 		Assert.Equal("44,0", h.At("c"));
+
+		// A wrapped image takes the height of its own line only.
+		h = new Html("aaaa <img src=pic>");
+		Assert.Equal(56, h.calculateLayout(40));
+		Assert.Equal("0,16 20x40", h.Image(0));
+
+		// Floats on one side stand side by side.
+		h = new Html("<img src=pic align=left><img src=pic align=left>ab<img src=pic align=right><img src=pic align=right>");
+		h.calculateLayout(100);
+		Assert.Equal(new string[] { "0,0 20x40", "20,0 20x40", "80,0 20x40", "60,0 20x40" }, Enumerable.Range(0, 4).Select(h.Image).ToArray());
+
+		// Markup may end with a float.
+		h = new Html("ab\n<img src=pic align=left>");
+		Assert.Equal(56, h.calculateLayout(100));
+		Assert.Equal("0,16 20x40", h.Image(0));
 	}
 
 	[Fact]
