@@ -90,6 +90,7 @@ public class EUtils {
 
 	public static void cleanup()
 	{
+		Object.Destroy(fillRectPixel);
 		fillRectPixel = null;
 	}
 }

@@ -78,6 +78,7 @@ public class FaceCam : MonoBehaviour {
 		  RenderTexture.active = null; // added to avoid errors
 		  Destroy(rt);
 		  byte[] bytes = myScreenShot.EncodeToPNG();
+		  Destroy(myScreenShot);
 		  string filename = ScreenShotName();
 		  FileStream fs = new FileStream(filename, FileMode.Create);
 		  BinaryWriter bw = new BinaryWriter(fs);

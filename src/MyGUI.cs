@@ -348,7 +348,7 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 				DrawMeter(
 					new Rect(10, 10, 10 + barWidth, 32), "Health", 
 					curHealthShown, maxHealthShown, 
-					new Color(167 / 255f, 38 / 355f, 39 / 255f), healthMeter
+					new Color(167 / 255f, 38 / 255f, 39 / 255f), healthMeter
 				);
 			}
 			
@@ -358,7 +358,7 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 				int barWidth = (int)Mathf.Min(maxMeterWidth - (margin * 2), maxStaminaShown * 15) + margin * 2;
 				DrawMeter(new Rect(maxMeterWidth + 30, 10, 10 + barWidth, 32), "Stamina", 
 					curStaminaShown, maxStaminaShown, 
-					new Color(255 / 255f, 207 / 355f, 86 / 255f, .7f), staminaMeter
+					new Color(255 / 255f, 207 / 255f, 86 / 255f, .7f), staminaMeter
 				);
 			}
 
@@ -634,7 +634,7 @@ public class MyGUI : MonoBehaviour, EHtml_ImageLookup_Base {
 	public void SetMessageText(string msg, float duration, string iconName, bool positionHigh) {
 		// -1 is a sentinel meaning "use the length-based duration". Any other value is used as
 		// given.
-		if (duration == -1) {
+		if (duration == -1 && msg != null) {
 			duration = GetOptimalDuration(msg);
 		}
 		// A null, empty or non-positive request is ignored, and any message already showing stays.
