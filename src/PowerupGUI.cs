@@ -222,6 +222,11 @@ public class PowerupGUI : MonoBehaviour
         int numTops = 0;
         foreach (PowerupInfo p in powerups)
         {
+            // Limits the list to totalHeroPoints + 5 top-level upgrades, each with its second tier.
+            // With 2 total points, the list stops before the 8th root entry.
+            if (p.prerequisite == Powerup.None && numTops >= Hero.instance.totalHeroPoints + 5)
+                break;
+
             // Tiered upgrades appear only once their prerequisite is owned or pending. This relies
             // on each prerequisite being listed before the upgrades that need it.
             if (p.prerequisite != Powerup.None && !hasPowerup(p.prerequisite))
@@ -251,11 +256,6 @@ public class PowerupGUI : MonoBehaviour
 
             if (p.prerequisite == Powerup.None)
                 numTops++;
-
-            // Limits the list to totalHeroPoints + 5 top-level upgrades. With 2 total points, the
-            // list stops after the 7th root entry.
-            if (numTops >= Hero.instance.totalHeroPoints + 5)
-                break;
         }
         GUILayout.EndVertical();
         GUILayout.EndScrollView();

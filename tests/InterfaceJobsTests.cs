@@ -141,12 +141,16 @@ public class InterfaceJobsTests {
 		Engine.Frame();
 		Assert.True(Play.Shows("Breathing Mastery 2"));
 		Assert.Equal(stamina, hero.maxStamina);
+		// The last root that fits, the 7th with 2 points, lists its second tier too.
+		Play.ClickOn("Quick Recovery");
+		Engine.Frame();
+		Assert.True(Play.Shows("Quick Recovery 2"));
 		Play.ClickOn("Done");
 		Engine.Frame();
 		Assert.Equal(1, Time.timeScale);
 		Assert.True(hero.HasPowerup(Powerup.MaxStamina1));
 		Assert.True(hero.maxStamina > stamina);
-		Assert.Equal(1, hero.unspentHeroPoints);
+		Assert.Equal(0, hero.unspentHeroPoints);
 	}
 
 	// Job 14, issue 6
