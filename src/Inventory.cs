@@ -53,7 +53,7 @@ public class Inventory : MonoBehaviour {
 	// Use this for initialization
 	void Start() {
 		instance = this;
-		// Capacity is fixed. AddItem writes past nItems with no bound check.
+		// Capacity is fixed; AddItem fails once all 64 stacks are held.
 		items = new ItemTemplate[64];
 
 		htmlSelectedItem = new EHtml_Renderer(GameObject.Find("Main Camera").GetComponent<EHtml_Config>());
@@ -204,6 +204,9 @@ public class Inventory : MonoBehaviour {
 		// An unknown id fails on the first MakeItem, before anything is added here. Copies already
 		// merged into existing stacks stay.
 		while (nCopies > 0) {
+			// A full inventory fails the same way, keeping what was merged.
+			if (nItems == items.Length)
+				return false;
 			var newItem = MakeItem(itemID);
 			if (newItem != null) {
 				newItem.curStackSize = Mathf.Min(nCopies, newItem.maxStackSize);

@@ -115,6 +115,10 @@ public class InterfaceJobsTests {
 		Play.Wait(0.1f);
 		Assert.True(Hero.instance.hasWeapon2);
 		Assert.Equal(1, inv.GetNumItems("magicstaff"));
+		// 64 stacks are all it holds: then a new one is refused.
+		while (inv.AddItem("candle")) { }
+		Assert.False(inv.AddItem("locket"));
+		Assert.Equal(0, inv.GetNumItems("locket"));
 		Play.Do("key I");
 		Engine.Frame();
 		Assert.Null(Image("Item_Bone"));
