@@ -189,7 +189,8 @@ public class InputDrive : MonoBehaviour
 			wasTryingToUseRunKey = true;
 		}
 
-		// Set default movement direction
+		// Set default movement direction; in the air the vertical speed of the last frame is kept
+		float fallSpeed = (grounded || underwater) ? 0 : moveDirection.y;
 		moveDirection = transform.TransformDirection(new Vector3(0, 0, forwardSpeed));
 
 		float curSpeed;
@@ -201,6 +202,7 @@ public class InputDrive : MonoBehaviour
 			curSpeed = speed;
 
 		moveDirection = moveDirection * curSpeed;
+		moveDirection.y = fallSpeed;
 
 		if (sideSpeed != 0) {
 			moveDirection += transform.TransformDirection(new Vector3(sideSpeed * strafeSpeed, 0, 0));
@@ -246,6 +248,11 @@ public class InputDrive : MonoBehaviour
 			curJumpDuration = jumpBurstDuration;
 			jumpDirection = forwardSpeed;
 		}
+		else if (grounded) {
+			// Walking off a ledge keeps the direction and run state of the last step on the ground.
+			wasRunningAtStartOfJump = wasTryingToUseRunKey;
+			jumpDirection = forwardSpeed;
+		}
 
 		if (curJumpDuration > 0) {
 			// Upward speed falls linearly from jumpSpeed to 0 over jumpBurstDuration. Example:
@@ -266,8 +273,7 @@ public class InputDrive : MonoBehaviour
 			timeInAir += Time.fixedDeltaTime;
 		}
 
-		// Gravity is not accumulated. Each frame only gravity*deltaTime is subtracted from freshly
-		// computed velocity.
+		// Gravity accumulates on the vertical speed kept while in the air.
 		moveDirection.y -= gravity * Time.deltaTime;
 
 		// Move the controller

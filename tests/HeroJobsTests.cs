@@ -61,6 +61,23 @@ public class HeroJobsTests {
 		Play.Do("key Space");
 		Play.Wait(0.2f);
 		Assert.True(t.position.y > 0.5f, "jumped");
+		Play.Wait(1);
+		Assert.Equal(0, t.position.y, 0.01f);
+
+		// After a jump forward, a step backward off a ledge falls on backward.
+		Play.Do("axis Vertical 1");
+		Play.Do("key Space");
+		Play.Wait(1);
+		Play.Do("axis Vertical 0");
+		Play.Wait(0.1f);
+		GameObject ledge = new GameObject("ledge");
+		ledge.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+		ledge.transform.position = t.position + new Vector3(0, 1, 0);
+		t.position = t.position + new Vector3(0, 2, 0);
+		float start = t.position.x;
+		Hold("Vertical", -1, 0.7f);
+		Assert.Equal(0, t.position.y, 0.01f);
+		Assert.True(t.position.x < start - 5, "fell backward");
 
 		// The pond, 5 deep: the hero sinks, then swims at half speed.
 		t.position = new Vector3(-30, 0, 20);
