@@ -60,10 +60,9 @@ public class MonsterSpawnManager : StateFlagHandler {
 			setupTables();
 			firstTime = false;
 		
-			// The loop is inclusive and the int Range excludes its upper bound, so this spawns 2
-			// to numMonstersToKeepAlive monsters. For example, with 4 it spawns 2–4. A value of 1
-			// still spawns 2.
-			for (int i=0, j=Random.Range(1, numMonstersToKeepAlive); i <= j; i++) {
+			// The loop is inclusive and the int Range excludes its upper bound, so this spawns 1
+			// to numMonstersToKeepAlive monsters. For example, with 4 it spawns 1–4.
+			for (int i=0, j=Random.Range(0, numMonstersToKeepAlive); i <= j; i++) {
 				SpawnRandomMonster();
 			}
 		}
@@ -72,9 +71,8 @@ public class MonsterSpawnManager : StateFlagHandler {
 			GameObject[] monsters = GameObject.FindGameObjectsWithTag(monsterTag);
 			
 			if (monsters.Length < numMonstersToKeepAlive) {
-				// Same inclusive count: spawns 2 to the shortfall. If only one is missing, 2 are
-				// still spawned.
-				for (int i=0, j=Random.Range(1, numMonstersToKeepAlive-monsters.Length); i <= j; i++) {
+				// Same inclusive count: spawns 1 to the shortfall.
+				for (int i=0, j=Random.Range(0, numMonstersToKeepAlive-monsters.Length); i <= j; i++) {
 					SpawnRandomMonster();
 				}
 			}

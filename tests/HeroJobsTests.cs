@@ -232,7 +232,8 @@ public class HeroJobsTests {
 		Assert.Empty(GameObject.FindGameObjectsWithTag("MonsterInForest"));
 		Play.Wait(1.5f);
 		GameObject[] spawned = GameObject.FindGameObjectsWithTag("MonsterInForest");
-		Assert.NotEmpty(spawned);
+		// One is kept alive.
+		Assert.Single(spawned);
 		Monster m = spawned.Select(x => x.GetComponent<Monster>()).OrderBy(x => Vector3.Distance(x.transform.position, spot.position)).First();
 		Assert.True(Vector3.Distance(m.transform.position, spot.position) < 1);
 		Assert.True(m.transform.position.y < -0.3f, "it starts in the ground");
@@ -254,6 +255,8 @@ public class HeroJobsTests {
 		Assert.True(hero.lootProfiles.Any(p => GameObject.Find(p.template.name + "(Clone)") != null), "loot dropped");
 		Play.Wait(5);
 		Assert.True(m == null);
+		Play.Wait(5);
+		Assert.Single(GameObject.FindGameObjectsWithTag("MonsterInForest"));
 	}
 
 	[Fact]
