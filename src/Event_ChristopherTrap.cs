@@ -21,9 +21,9 @@ public class Event_ChristopherTrap : StateFlagHandler {
 	/// the zone while these messages play.
 	/// </summary>
 	IEnumerator OnTriggerEnter(Collider byWho) {
-		// isTriggered is set only after both messages finish, so re-entering during that time
-		// starts a second run and can spawn a second Christopher.
+		// isTriggered is set at once, so re-entering while the messages play starts no second run.
 		if (!isTriggered && byWho.gameObject == Hero.instance.gameObject) {
+			isTriggered = true;
 			MyGUI.instance.SetMessageText ("What in the world? Where'd the graveyard go?");
 			yield return new WaitForSeconds (4f);
 			// Each message gets at least 4 seconds, then waits for the GUI to finish; the do-while
@@ -37,7 +37,6 @@ public class Event_ChristopherTrap : StateFlagHandler {
 				yield return new WaitForFixedUpdate ();
 			} while (MyGUI.instance.IsMessaging());
 			
-			isTriggered = true;
 			// DoEvent1 reads this instance later, so the flag must not fire before the hero has
 			// entered this zone.
 			christopherTrap = (GameObject)Instantiate (christopherTemplate, christopherSpawnSpot.position, christopherSpawnSpot.rotation);

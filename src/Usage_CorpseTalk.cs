@@ -111,6 +111,10 @@ public class Usage_CorpseTalk : Usage
   protected override IEnumerator Use()
   {
     processParameters();
+    if( displayDuration == -1 )
+    {
+      displayDuration = MyGUI.instance.GetOptimalDuration( message );
+    }
 
     MyGUI.instance.SelectTarget( null );
 

@@ -147,6 +147,12 @@ public class StoryJobsTests {
 		Assert.True(Play.Shows("leap"));
 		Assert.True(hero.HasPowerup(Powerup.JumpMasterSecret));
 		Assert.True(Statistics.instance.secret3);
+
+		// A corpse talk that pauses keeps the hero in it while its message shows.
+		Play.Wait(5);
+		Usage.doUsageRoutine(Usage.factoryInstantiate(Make.Verb("Listen", "corpsetalk", "msg=Hush.`pause=true")), null, null);
+		Play.Wait(2);
+		Assert.True(Usage.isUsing);
 	}
 
 	[Fact]
@@ -314,12 +320,18 @@ public class StoryJobsTests {
 		GameObject grave = GameObject.Find("Christopher's Grave");
 		Play.GoTo(grave);
 		Assert.True(Play.Shows("graveyard"));
+		// Stepping out and back in while the lines show starts no second run.
+		Play.GoTo(grave, 20);
+		Play.GoTo(grave);
 		GameObject christopher = null;
 		for (int i = 0; i < 2000 && christopher == null; i++) {
 			Engine.Frame();
 			christopher = GameObject.Find("Christopher(Clone)");
 		}
 		Assert.True(christopher != null);
+		christopher.name = "Christopher";
+		Play.Wait(6);
+		Assert.Null(GameObject.Find("Christopher(Clone)"));
 		Use(grave, "Call to him");
 		Play.Wait(0.5f);
 		Assert.True(Play.Shows("Susan."));
