@@ -248,7 +248,10 @@ public class Hero : CreatureBase
 	
 	public void onDamaged(int dmg) 
 	{
-		// Health is not clamped and can go below zero. Later hits play the death sound again.
+		// A dead hero takes no more hits. The killing hit is not clamped and can go below zero.
+		if(curHealth <= 0) {
+			return;
+		}
 		curHealth -= dmg;
 		Statistics.instance.TookDamage(dmg);
 		

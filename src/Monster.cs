@@ -314,6 +314,10 @@ public class Monster : CreatureBase {
 	}
 	
 	public override void OnHitByProjectile(int damage) {
+		if (isDead) {
+			return;
+		}
+		
 		OnDamaged(ProjectileDmgTaken == -1 ? damage : ProjectileDmgTaken, true);
 		// Knockback only happens once the startup sequence is over and no other sequence is
 		// playing, so two fling coroutines never run together.
