@@ -268,9 +268,7 @@ public class InputDrive : MonoBehaviour
 			moveDirection.y -= underwaterFallSpeed;
 		}
 		else if (!grounded) {
-			// This adds fixedDeltaTime although Update runs per frame, so the count is per frame,
-			// not real seconds.
-			timeInAir += Time.fixedDeltaTime;
+			timeInAir += Time.deltaTime;
 		}
 
 		// Gravity accumulates on the vertical speed kept while in the air.

@@ -14,8 +14,7 @@ public class ItemSparkler : StateFlagHandler
 
 	// Update is called once per frame
 	void Update () {
-		// Adds fixedDeltaTime inside Update, so the interval is counted in frames, not real time.
-		lastCheck += Time.fixedDeltaTime;
+		lastCheck += Time.deltaTime;
 		if (lastCheck >= timeBetweenChecks) {
 			// Emitters are switched off first and come back on only if a candidate is found.
 			EUtils.setAllEmitters(this.gameObject, false);
