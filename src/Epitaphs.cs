@@ -36,8 +36,7 @@ public class Epitaphs
 
 	public static int getRandomID() 
 	{
-		// The upper bound is exclusive, so only IDs 0..5 are returned and the last five entries
-		// are never chosen.
-		return Random.Range(0, 6);	
+		// The upper bound is exclusive, so every entry can be chosen.
+		return Random.Range(0, epitaphs.Length);	
 	}
 }

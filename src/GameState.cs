@@ -67,6 +67,11 @@ public class GameState
 		string[] conditions = name.Split(new char[] { ',' });
 		foreach (string condition in conditions)
 		{
+			if (condition == string.Empty)
+			{
+				// An empty term, as after a trailing comma, always holds
+				continue;
+			}
 			string[] stateval = condition.Split(new char[] { '=' });
 			if (stateval.Length > 1)
 			{

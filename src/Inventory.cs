@@ -331,6 +331,7 @@ public class Inventory : MonoBehaviour {
 
 	public void DeselectItem() {
 		selectedIdx = -1;
+		selectedItemUsage = null;
 	}
 
 	public ItemTemplate GetSelectedItem() {

@@ -56,8 +56,7 @@ public class RotatingStatue : Selectable {
 	
 	public void Update() {
 		if( update ) {
-            // The returned coroutine is never started, so this call does not rotate the statue.
-            Rotate(curDirectionLetter[0]);
+            StartCoroutine(Rotate(curDirectionLetter[0]));
 			update = false;
 		}
 	}
