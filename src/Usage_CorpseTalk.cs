@@ -106,15 +106,16 @@ public class Usage_CorpseTalk : Usage
         Debug.LogError( "Error processing CorpseTalk/GraveGift parameters: unhandled param: \"" + key + "\" = \"" + val + "\".\nFull parameters are " + usageConfig.usageParams );
       }
     }
+    // -1 means the message's length-based duration, so a pause waits for the message.
+    if( displayDuration == -1 )
+    {
+      displayDuration = MyGUI.instance.GetOptimalDuration( message );
+    }
   }
 
   protected override IEnumerator Use()
   {
     processParameters();
-    if( displayDuration == -1 )
-    {
-      displayDuration = MyGUI.instance.GetOptimalDuration( message );
-    }
 
     MyGUI.instance.SelectTarget( null );
 

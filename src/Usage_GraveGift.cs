@@ -9,9 +9,6 @@ public class Usage_GraveGift : Usage_CorpseTalk
 
 	protected override IEnumerator Use() {
 		processParameters();
-		if (displayDuration == -1) {
-			displayDuration = MyGUI.instance.GetOptimalDuration(message);
-		}
 		if (bestowJumpmaster) {
 			Hero.instance.AddPowerup(Powerup.JumpMasterSecret);
 			Statistics.instance.FoundSecret3();
