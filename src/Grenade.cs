@@ -61,7 +61,7 @@ public class Grenade : MonoBehaviour {
 					monster.OnCoveredInHolyWater();
 				}
 				if(monster != null && !hitAnySound) {
-					SoundPlayer sp = monsters[i].GetComponent<SoundPlayer>() as SoundPlayer;
+					SoundPlayer sp = monsters[i].GetComponent<SoundPlayer>();
 					AudioSource src = monsters[i].GetComponent<AudioSource>();
 					if(sp != null && src != null) {
 						if(monster.IsDead()) {

@@ -39,7 +39,7 @@ public class HUDFPS : MonoBehaviour {
 		
 		if(timeleft <= 0.0)
 		{
-			float fps = (float)accum/frames;
+			float fps = accum/frames;
 			string format = System.String.Format("{0:F2} FPS",fps);
 			
 			if(fps < 10) {

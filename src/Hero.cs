@@ -106,7 +106,7 @@ public class Hero : CreatureBase
 	
 	void FixedUpdate() 
 	{
-		CameraEffect ceff = MyGUI.instance.GetComponent<CameraEffect> () as CameraEffect;
+		CameraEffect ceff = MyGUI.instance.GetComponent<CameraEffect> ();
 		ceff.redScreenOverride = IsDead();
 		
 
@@ -350,7 +350,7 @@ public class Hero : CreatureBase
 	}
 	protected override void OnControllerColliderHit(ControllerColliderHit hit) 
 	{
-		StoryWall storyWall = hit.gameObject.GetComponent<StoryWall>() as StoryWall;
+		StoryWall storyWall = hit.gameObject.GetComponent<StoryWall>();
 		if(storyWall != null) {
 			storyWall.OnHeroCollides();
 		}
@@ -379,11 +379,10 @@ public class Hero : CreatureBase
 			}
 		}
 		if(item != null) {
-			GameObject loot = Instantiate (item, 
+			return Instantiate (item, 
 									whereAt.position + new Vector3(0, 1.5f, 0), 
 									whereAt.rotation
 									) as GameObject;
-			return loot;
 		}
 
 		// Normal Loot determination
@@ -423,11 +422,10 @@ public class Hero : CreatureBase
 		if(lootName != null) {
 			foreach(LootProfile prof in lootProfiles) {
 				if(prof.name == lootName) {
-					GameObject loot = Instantiate (prof.template, 
+					return Instantiate (prof.template, 
 											whereAt.position + new Vector3(0, 1.5f, 0), 
 											whereAt.rotation
 											) as GameObject;
-					return loot;
 				}
 			}
 			// A rolled loot name with no matching profile logs an error and drops nothing.

@@ -9,18 +9,18 @@ public class HintRegion : MonoBehaviour
 	public string hintText;
 	void OnTriggerEnter(Collider byWho)
     {
-		Hero hero = byWho.GetComponent<Hero>() as Hero;
+		Hero hero = byWho.GetComponent<Hero>();
       	if(hero != null) {
-			GameObject mainCamera = GameObject.Find("Main Camera") as GameObject;
+			GameObject mainCamera = GameObject.Find("Main Camera");
 			mainCamera.GetComponent<MyGUI>().SetHintText(hintText);
 		}
     }
     
 	void OnTriggerExit(Collider byWho)
 	{
-		Hero hero = byWho.GetComponent<Hero>() as Hero;
+		Hero hero = byWho.GetComponent<Hero>();
       	if(hero != null) {
-			GameObject mainCamera = GameObject.Find("Main Camera") as GameObject;
+			GameObject mainCamera = GameObject.Find("Main Camera");
 			// Passing null clears the hint. Overlapping regions clear each other's text on exit.
 			mainCamera.GetComponent<MyGUI>().SetHintText(null);
 		}

@@ -311,7 +311,7 @@ public class InputDrive : MonoBehaviour
 	}
 
 	public void PlayAnimation(string animName) {
-		var theAnimation = GetComponentInChildren<Animation>() as Animation;
+		var theAnimation = GetComponentInChildren<Animation>();
 		theAnimation.Play(animName);
 	}
 

@@ -135,7 +135,7 @@ public class Inventory : MonoBehaviour {
 		}
 
 		// Example: 23 items at 10 per page gives 3 pages. The last page shows 3 icons.
-		int nPages = Mathf.CeilToInt((float)nItems / (float)maxIconsToShow);
+		int nPages = Mathf.CeilToInt((float)nItems / maxIconsToShow);
 		if (curPage >= nPages)
 			curPage = 0;
 		int nIconsToUse = Mathf.Min(nItems - (curPage*maxIconsToShow), maxIconsToShow);

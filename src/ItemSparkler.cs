@@ -36,10 +36,7 @@ public class ItemSparkler : StateFlagHandler
 					}
 
 					if (nCandidates > 0) {
-						var idx = Random.Range(0, nCandidates);
-
-						var obj = candidates[idx];
-						transform.position = obj.transform.position;
+						transform.position = candidates[Random.Range(0, nCandidates)].transform.position;
 						EUtils.setAllEmitters(this.gameObject, true);
 					}
 				}
