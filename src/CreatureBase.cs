@@ -43,9 +43,9 @@ public class CreatureBase : MonoBehaviour
 		
 		int numCompleted = 0;
 		string[] animsToPlay = animSequence.Split(',');
-		for( int loop=0; loop<animsToPlay.Length && (!IsDead() || ((ushort)(stopConditions & ForcePlayStopConditions.Dead)==0) ) && (!gotHurt || ((ushort)(stopConditions & ForcePlayStopConditions.Hurt)==0) ); loop++ ) {
+		for( int i=0; i<animsToPlay.Length && (!IsDead() || (stopConditions & ForcePlayStopConditions.Dead)==0 ) && (!gotHurt || (stopConditions & ForcePlayStopConditions.Hurt)==0 ); i++ ) {
 			
-			string animName = animsToPlay[loop].Trim();
+			string animName = animsToPlay[i].Trim();
 			if( animName == string.Empty ) {
 				continue;
 			}
@@ -82,7 +82,7 @@ public class CreatureBase : MonoBehaviour
 				yield return new WaitForFixedUpdate();
 				left -= Time.fixedDeltaTime;
 				
-				if(gotHurt && ((ushort)(stopConditions & ForcePlayStopConditions.Hurt)>0) ) {
+				if(gotHurt && (stopConditions & ForcePlayStopConditions.Hurt)>0 ) {
 					anim.Stop(animName);
 					break;
 				}

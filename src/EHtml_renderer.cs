@@ -206,7 +206,7 @@ public class EHtml_Renderer
 		calcCurFontInfo();
 	}
 
-	// parse <img> tag attributes (but see also EHTML_ImageLookup.cs)
+	// parse <img> tag attributes (but see also EHtml_ImageLookup.cs)
 	private ImageInfo processImgTag(EHtml_Parser.Token tok)
 	{
 		if (tok.tagType == EHtml_Parser.TagType.notATag || tok.tags[0] != "img")
@@ -508,12 +508,12 @@ public class EHtml_Renderer
 
 			// keep track of the first chunk on the current line, used in word wrapping
 			int firstChunkOnLine = 0;
-			int loop = -1;
+			int chunkIdx = -1;
 			Chunk prevChunk = null;
 			float extraWidth = 0;
 
 			foreach (var chunk in para.chunks) {
-				loop++;
+				chunkIdx++;
 				info = (FontInfo)fontInfoIDLookup[chunk.fontInfoID];
 
 				// text chunks measure via GUIStyle.CalcSize, we don't cache it though
@@ -538,7 +538,7 @@ public class EHtml_Renderer
 				if (lineWidth > 0 && size.x + lineWidth + extraWidth > curLineStopX - curLineStartX + 1) {
 					// The line is the chunks from firstChunkOnLine up to, but not including, the
 					// current chunk.
-					var chunksOnLine = para.chunks.GetRange(firstChunkOnLine, loop - firstChunkOnLine);
+					var chunksOnLine = para.chunks.GetRange(firstChunkOnLine, chunkIdx - firstChunkOnLine);
 					para.cachedLines.Add(chunksOnLine);
 					fixupAlignment(chunksOnLine, (curLineStopX - curLineStartX) - lineWidth, para.alignment);
 
@@ -546,7 +546,7 @@ public class EHtml_Renderer
 					// The chunk that caused the wrap starts the new line, so its height seeds the
 					// new line's maximum.
 					maxLineHeight = size.y;
-					firstChunkOnLine = loop;
+					firstChunkOnLine = chunkIdx;
 					lineWidth = 0;
 					extraWidth = 0;
 					setCurLineStartStop(para_x0, yNow, para_width);
@@ -576,7 +576,7 @@ public class EHtml_Renderer
 			// flush the last line
 			if (lineWidth > 0) {
 				// The +1 includes the last chunk, unlike the range taken when wrapping.
-				var chunksOnLine = para.chunks.GetRange(firstChunkOnLine, (loop-firstChunkOnLine)+1);
+				var chunksOnLine = para.chunks.GetRange(firstChunkOnLine, (chunkIdx-firstChunkOnLine)+1);
 				para.cachedLines.Add(chunksOnLine);
 				fixupAlignment(chunksOnLine, (curLineStopX - curLineStartX) - lineWidth, para.alignment);
 				yNow += maxLineHeight;
@@ -638,21 +638,21 @@ public class EHtml_Renderer
 
 		FontInfo info;
 
-		foreach (var ch in paragraphs) {
+		foreach (var para in paragraphs) {
 			// floating images in the margin are drawn first
-			if (ch.leftAlignedImages != null) {
-				foreach (var chunk in ch.leftAlignedImages) {
+			if (para.leftAlignedImages != null) {
+				foreach (var chunk in para.leftAlignedImages) {
 					renderImage(chunk, r);
 				}
 			}
-			if (ch.rightAlignedImages != null) {
-				foreach (var chunk in ch.rightAlignedImages) {
+			if (para.rightAlignedImages != null) {
+				foreach (var chunk in para.rightAlignedImages) {
 					renderImage(chunk, r);
 				}
 			}
 					
 				
-			foreach (var chunk in ch.chunks) {
+			foreach (var chunk in para.chunks) {
 				info = (FontInfo)fontInfoIDLookup[chunk.fontInfoID];
 				GUIContent c = new GUIContent(chunk.text);
 

@@ -242,7 +242,7 @@ public class Inventory : MonoBehaviour {
 	}
 
 	public int DeleteItem(string itemID, int nToDelete) {
-		int orgNumberOfItems = nToDelete;
+		int orgNToDelete = nToDelete;
 		int i = 0;
 		// The index is not advanced after removing an entry, because the next entry has shifted
 		// into slot i.
@@ -273,7 +273,7 @@ public class Inventory : MonoBehaviour {
 				i++;
 		}
 		// Returns how many were actually removed, which can be fewer than requested.
-		return orgNumberOfItems - nToDelete;
+		return orgNToDelete - nToDelete;
 	}
 
 	public int GetNumItems(string itemID) {

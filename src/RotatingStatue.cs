@@ -38,15 +38,15 @@ public class RotatingStatue : Selectable {
 		// Usages are built only after the initial rotation finishes. Each iteration clones the
 		// info so that the four usages do not share one object.
 		usages = new Usage[4];
-		UsageInfo i = new UsageInfo();
-		int loop = 0;
-		while (loop < 4) {
-			i.displayVerb = "Set to " + directionLetters[loop];
-			i.usageParams = "" + directionLetters[loop];
-			usages[loop] = new Usage_RotateStatue(i);
-			i = i.Clone();
+		UsageInfo info = new UsageInfo();
+		int i = 0;
+		while (i < 4) {
+			info.displayVerb = "Set to " + directionLetters[i];
+			info.usageParams = "" + directionLetters[i];
+			usages[i] = new Usage_RotateStatue(info);
+			info = info.Clone();
 			
-			loop++;
+			i++;
 		}
 	}
 	

@@ -32,13 +32,13 @@ public class Usage
   /// </summary>
   public bool IsUsable()
   {
-    bool isable = true;
+    bool usable = true;
 
     if( usageConfig.requireFlag != null && usageConfig.requireFlag != string.Empty )
     {
       if( !GameState.instance.IsState( usageConfig.requireFlag ) )
       {
-        isable = false;
+        usable = false;
       }
     }
 
@@ -47,7 +47,7 @@ public class Usage
       int itemCount = Inventory.instance.GetNumItems( usageConfig.requireItemID );
       if( itemCount < usageConfig.requireItemMinCount || itemCount > usageConfig.requireItemMaxCount )
       {
-        isable = false;
+        usable = false;
       }
     }
 
@@ -61,7 +61,7 @@ public class Usage
 
       if( totalNumberOfFlowers < usageConfig.requiredMinNumberOfFlowers || totalNumberOfFlowers > usageConfig.requiredMaxNumberOfFlowers )
       {
-        isable = false;
+        usable = false;
       }
     }
 
@@ -70,11 +70,11 @@ public class Usage
     {
       if( Hero.instance.totalHeroPoints < usageConfig.requiredMinHeroPoints || Hero.instance.totalHeroPoints > usageConfig.requiredMaxHeroPoints )
       {
-        isable = false;
+        usable = false;
       }
     }
 
-    return isable;
+    return usable;
   }
 
   public bool ShouldDestroyObjectAfterUse()

@@ -26,17 +26,17 @@ public class Usage_Heal : Usage
 	/// "h=5`s=3" heals 5 health and 3 stamina.
 	/// </summary>
 	protected void processParameters() {
-		string[] t1 = usageConfig.usageParams.Split('`');
-		foreach(string line in t1) {
-			string[] t2 = line.Split('=');
+		string[] splitParams = usageConfig.usageParams.Split('`');
+		foreach(string parameter in splitParams) {
+			string[] splitParameter = parameter.Split('=');
 			string key, val;
-			if (t2.Length == 1) {
+			if (splitParameter.Length == 1) {
 				key = string.Empty;
-				val = t2[0].Trim();
+				val = splitParameter[0].Trim();
 			}
 			else {
-				key = t2[0].Trim().ToLower();
-				val = t2[1].Trim();
+				key = splitParameter[0].Trim().ToLower();
+				val = splitParameter[1].Trim();
 			}
 			bool success = processParameter(key, val);
 			if (!success) {
