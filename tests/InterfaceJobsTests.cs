@@ -37,7 +37,6 @@ public class InterfaceJobsTests {
 		Engine.Frame();
 	}
 
-	// Job 5
 	[Fact]
 	public void BoxesDrawTheirHtml() {
 		Play.Game();
@@ -63,7 +62,6 @@ public class InterfaceJobsTests {
 		Assert.False(Play.Shows("<u>"));
 	}
 
-	// Job 6
 	[Fact]
 	public void SelectingAThingShowsItByDistanceAndRunsItsVerb() {
 		Play.Game();
@@ -92,7 +90,6 @@ public class InterfaceJobsTests {
 		Assert.True(Play.Shows("cleaned"));
 	}
 
-	// Job 7
 	[Fact]
 	public void InventoryPagesStacksDescribesAndUsesItems() {
 		Play.Game();
@@ -125,7 +122,6 @@ public class InterfaceJobsTests {
 		Assert.Equal("arrow_down", Play.Drawn("Items").image);
 	}
 
-	// Job 14
 	[Fact]
 	public void GraveGiftsBuyPowerupsByPrerequisiteAppliedOnClosing() {
 		Play.Game();
@@ -157,7 +153,6 @@ public class InterfaceJobsTests {
 		Assert.Equal(0, hero.unspentHeroPoints);
 	}
 
-	// Job 14, issue 6
 	[Fact]
 	public void PowerupWindowClosesByItselfAfterTheLastPoint() {
 		Play.Game();
@@ -174,7 +169,6 @@ public class InterfaceJobsTests {
 		Assert.True(hero.HasPowerup(Powerup.Regeneration1));
 	}
 
-	// Job 15
 	[Fact]
 	public void EscapePausesThePagesShowAndResumeGoesOn() {
 		Play.Game();
@@ -208,7 +202,6 @@ public class InterfaceJobsTests {
 		Assert.True(hero.position.z > at.z + 0.5f);
 	}
 
-	// Job 16
 	[Fact]
 	public void FpsCounterShowsTheRateAndLowersQualityWhenSlow() {
 		Play.Game();
@@ -226,7 +219,6 @@ public class InterfaceJobsTests {
 		Play.Do("frame");
 	}
 
-	// Job 17
 	[Fact]
 	public void SiteLockCoversTheGameWhateverIsDone() {
 		Play.Game();
@@ -246,7 +238,6 @@ public class InterfaceJobsTests {
 		Assert.True(Play.Shows("Items"));
 	}
 
-	// Job 27
 	[Fact]
 	public void FaceCamWritesAPngOfItsCamera() {
 		string path = System.IO.Path.Combine(Application.dataPath, "screenshot.png");
@@ -261,7 +252,6 @@ public class InterfaceJobsTests {
 		Assert.False(System.IO.File.Exists(path));
 	}
 
-	// Job 28
 	[Fact]
 	public void SceneTouchesDoTheirPart() {
 		Play.Game();
