@@ -123,7 +123,7 @@ public class Hero : CreatureBase
 					
 		// Stamina refills only on steps where the run key is not held, at rechargeStaminaMod units
 		// per second.
-		if(!(InputDrive.instance.WasTryingTouseTheRunKey()) && !IsDead()) {
+		if(!(InputDrive.instance.WasTryingToUseTheRunKey()) && !IsDead()) {
 			curStamina += Time.fixedDeltaTime *rechargeStaminaMod;
 			if(curStamina > maxStamina) {
 				curStamina = maxStamina;

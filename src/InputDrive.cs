@@ -315,7 +315,7 @@ public class InputDrive : MonoBehaviour
 		theAnimation.Play(animName);
 	}
 
-	public bool WasTryingTouseTheRunKey() {
+	public bool WasTryingToUseTheRunKey() {
 		return wasTryingToUseRunKey;
 	}
 }
